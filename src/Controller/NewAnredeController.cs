@@ -1,0 +1,10 @@
+using BWPMModels;
+using Microsoft.AspNetCore.Mvc;
+using Helper = BlazorApp.Helper;
+
+namespace BlazorApp.Controller
+{
+    public class NewAnredeController : ControllerBase
+    {
+    }
+}

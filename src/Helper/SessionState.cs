@@ -1,0 +1,7 @@
+namespace BlazorApp.Helper
+{
+    public class SessionState
+    {
+        public string SessionUser { get; set; }
+    }
+}
