@@ -51,7 +51,7 @@ namespace BlazorApp.Areas.Identity.Pages.Account
             {
                 return Page();
             }
-            var user = new IdentityUser { UserName = Input.Email, Email = Input.Email };
+            var user = new IdentityUser { UserName = Input.Email, Email = Input.Email, EmailConfirmed = true };
             var result = await userManager.CreateAsync(user, Input.Password);
             if (result.Succeeded)
             {

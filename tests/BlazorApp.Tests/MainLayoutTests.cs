@@ -1,0 +1,43 @@
+using BlazorApp.Shared;
+using Bunit;
+using Radzen.Blazor;
+using Xunit;
+
+namespace BlazorApp.Tests
+{
+    public class MainLayoutTests
+    {
+        [Fact]
+        public void A_company_user_sees_the_company_menu_and_Abmelden()
+        {
+            using var ctx = new PageTestContext("Firma");
+            var menu = ctx.Render<MainLayout>().Find(".rz-panel-menu").TextContent;
+
+            Assert.Contains("Berufsangebot", menu);
+            Assert.Contains("Abmelden", menu);
+            Assert.DoesNotContain("Anmelden", menu);
+            Assert.DoesNotContain("Schüler / Berufswunsch", menu);
+        }
+
+        [Fact]
+        public void An_anonymous_visitor_sees_sign_in_and_both_registrations()
+        {
+            using var ctx = new PageTestContext();
+            var links = ctx.Render<MainLayout>().FindAll(".rz-panel-menu a").Select(a => a.GetAttribute("href")).ToList();
+
+            Assert.Equal(new[] { "/identity/account/login", "/identity/account/registercompany", "/identity/account/registerteacher" }, links);
+        }
+
+        [Fact]
+        public async Task Choosing_a_theme_puts_its_stylesheet_into_the_page()
+        {
+            using var ctx = new PageTestContext();
+            var layout = ctx.Render<MainLayout>();
+            Assert.Empty(layout.FindAll("link"));
+
+            await layout.InvokeAsync(() => layout.FindComponent<RadzenDropDown<string>>().Instance.Change.InvokeAsync("dark"));
+
+            Assert.Equal("_content/Radzen.Blazor/css/dark.css", layout.Find("link").GetAttribute("href"));
+        }
+    }
+}
