@@ -13,7 +13,7 @@ namespace BlazorApp.Controller
         public static List<Ansprechpartner> GetAllData()
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from Ansprechpartner");
+            h.Get_Tabledata("Select * from Ansprechpartner", false, true);
             return h.ConvertDataTable<Ansprechpartner>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<ViewAnsprechpartner> GetAllAktivData()
@@ -21,43 +21,43 @@ namespace BlazorApp.Controller
             dbhelper h = new dbhelper();
             h.Get_Tabledata("SELECT ID, FirmaID, name + ' ' + vorname AS Ansprechpartner " +
                             "FROM dbo.Ansprechpartner " +
-                            "WHERE aktiv = 1 ORDER BY Ansprechpartner");
+                            "WHERE aktiv = 1 ORDER BY Ansprechpartner", false, true);
             return h.ConvertDataTable<ViewAnsprechpartner>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<Ansprechpartner> GetByID(int ID)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from Ansprechpartner where id=" + ID.ToString());
+            h.Get_Tabledata("Select * from Ansprechpartner where id=" + ID.ToString(), false, true);
             return h.ConvertDataTable<Ansprechpartner>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<Ansprechpartner> GetByFirmaID(int ID)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from Ansprechpartner where aktiv=1 and firmaid="+ ID.ToString());
+            h.Get_Tabledata("Select * from Ansprechpartner where aktiv=1 and firmaid="+ ID.ToString(), false, true);
             return h.ConvertDataTable<Ansprechpartner>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<Ansprechpartner> GetAllAktivDataByFirmaID(int firmaid)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("SELECT * from Ansprechpartner WHERE aktiv = 1 and firmaid="+ firmaid.ToString() +" ORDER BY Name, Vorname");
+            h.Get_Tabledata("SELECT * from Ansprechpartner WHERE aktiv = 1 and firmaid="+ firmaid.ToString() +" ORDER BY Name, Vorname", false, true);
             return h.ConvertDataTable<Ansprechpartner>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<Ansprechpartner> GetLast()
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select top 1 * from Ansprechpartner order by mutiert_am desc");
+            h.Get_Tabledata("Select top 1 * from Ansprechpartner order by mutiert_am desc", false, true);
             return h.ConvertDataTable<Ansprechpartner>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<Ansprechpartner> GetLastByMutierer(string Mutierer)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select top 1 * from Ansprechpartner where mutierer='" + Mutierer?.Replace("'", "''") + "' order by mutiert_am desc");
+            h.Get_Tabledata("Select top 1 * from Ansprechpartner where mutierer='" + Mutierer?.Replace("'", "''") + "' order by mutiert_am desc", false, true);
             return h.ConvertDataTable<Ansprechpartner>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<Ansprechpartner> GetbyUserSQL(string SQL)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata(SQL);
+            h.Get_Tabledata(SQL, false, true);
             return h.ConvertDataTable<Ansprechpartner>(h.dsdaten.Tables[0]).ToList();
         }
         public static int POST(Ansprechpartner Ansprechpartnerdata)

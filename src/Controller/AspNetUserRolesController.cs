@@ -13,31 +13,31 @@ namespace BlazorApp.Controller
         public static List<AspNetUserRoles> GetAllData()
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from AspNetUserRoles");
+            h.Get_Tabledata("Select * from AspNetUserRoles", false, true);
             return h.ConvertDataTable<AspNetUserRoles>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUserRoles> GetByID(int ID)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from AspNetUserRoles where id=" + ID.ToString());
+            h.Get_Tabledata("Select * from AspNetUserRoles where id=" + ID.ToString(), false, true);
             return h.ConvertDataTable<AspNetUserRoles>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUserRoles> GetLast()
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select top 1 * from AspNetUserRoles order by mutiert_am desc");
+            h.Get_Tabledata("Select top 1 * from AspNetUserRoles order by mutiert_am desc", false, true);
             return h.ConvertDataTable<AspNetUserRoles>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUserRoles> GetLastByMutierer(string Mutierer)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select top 1 * from AspNetUserRoles where mutierer='" + Mutierer?.Replace("'", "''") + "' order by mutiert_am desc");
+            h.Get_Tabledata("Select top 1 * from AspNetUserRoles where mutierer='" + Mutierer?.Replace("'", "''") + "' order by mutiert_am desc", false, true);
             return h.ConvertDataTable<AspNetUserRoles>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUserRoles> GetbyUserSQL(string SQL)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata(SQL);
+            h.Get_Tabledata(SQL, false, true);
             return h.ConvertDataTable<AspNetUserRoles>(h.dsdaten.Tables[0]).ToList();
         }
         public static void POST(AspNetUserRoles AspNetUserRolesdata)

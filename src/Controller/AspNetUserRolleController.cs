@@ -14,31 +14,31 @@ namespace BlazorApp.Controller
         public static List<AspNetUserRolle> GetAllData()
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from AspNetUserRolle");
+            h.Get_Tabledata("Select * from AspNetUserRolle", false, true);
             return h.ConvertDataTable<AspNetUserRolle>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUserRolle> GetByID(int ID)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from AspNetUserRolle where id=" + ID.ToString());
+            h.Get_Tabledata("Select * from AspNetUserRolle where id=" + ID.ToString(), false, true);
             return h.ConvertDataTable<AspNetUserRolle>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUserRolle> GetLast()
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select top 1 * from AspNetUserRolle order by mutiert_am desc");
+            h.Get_Tabledata("Select top 1 * from AspNetUserRolle order by mutiert_am desc", false, true);
             return h.ConvertDataTable<AspNetUserRolle>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUserRolle> GetLastByMutierer(string Mutierer)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select top 1 * from AspNetUserRolle where mutierer='" + Mutierer?.Replace("'", "''") + "' order by mutiert_am desc");
+            h.Get_Tabledata("Select top 1 * from AspNetUserRolle where mutierer='" + Mutierer?.Replace("'", "''") + "' order by mutiert_am desc", false, true);
             return h.ConvertDataTable<AspNetUserRolle>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUserRolle> GetbyUserSQL(string SQL)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata(SQL);
+            h.Get_Tabledata(SQL, false, true);
             return h.ConvertDataTable<AspNetUserRolle>(h.dsdaten.Tables[0]).ToList();
         }
         public static void POST(AspNetUserRolle AspNetUserRolledata)

@@ -14,43 +14,43 @@ namespace BlazorApp.Controller
         public static List<AspNetUsers> GetAllData()
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from AspNetUsers");
+            h.Get_Tabledata("Select * from AspNetUsers", false, true);
             return h.ConvertDataTable<AspNetUsers>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUsers> GetByID(int ID)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from AspNetUsers where id=" + ID.ToString());
+            h.Get_Tabledata("Select * from AspNetUsers where id=" + ID.ToString(), false, true);
             return h.ConvertDataTable<AspNetUsers>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUsers> GetByUserName(string UserName)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from AspNetUsers where UserName='" + UserName?.Replace("'", "''") + "'");
+            h.Get_Tabledata("Select * from AspNetUsers where UserName='" + UserName?.Replace("'", "''") + "'", false, true);
             return h.ConvertDataTable<AspNetUsers>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUsers> GetByEMail(string EMail)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from AspNetUsers where EMail='" + EMail?.Replace("'", "''") + "'");
+            h.Get_Tabledata("Select * from AspNetUsers where EMail='" + EMail?.Replace("'", "''") + "'", false, true);
             return h.ConvertDataTable<AspNetUsers>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUsers> GetLast()
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select top 1 * from AspNetUsers order by mutiert_am desc");
+            h.Get_Tabledata("Select top 1 * from AspNetUsers order by mutiert_am desc", false, true);
             return h.ConvertDataTable<AspNetUsers>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUsers> GetLastByMutierer(string Mutierer)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select top 1 * from AspNetUsers where mutierer='" + Mutierer?.Replace("'", "''") + "' order by mutiert_am desc");
+            h.Get_Tabledata("Select top 1 * from AspNetUsers where mutierer='" + Mutierer?.Replace("'", "''") + "' order by mutiert_am desc", false, true);
             return h.ConvertDataTable<AspNetUsers>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUsers> GetbyUserSQL(string SQL)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata(SQL);
+            h.Get_Tabledata(SQL, false, true);
             return h.ConvertDataTable<AspNetUsers>(h.dsdaten.Tables[0]).ToList();
         }
         public static void POST(AspNetUsers AspNetUsersdata)

@@ -13,37 +13,37 @@ namespace BlazorApp.Controller
         public static List<Beruf> GetAllData()
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from Beruf");
+            h.Get_Tabledata("Select * from Beruf", false, true);
             return h.ConvertDataTable<Beruf>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<Beruf> GetAllAktiveData()
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from Beruf where aktiv=1 order by bezeichnung");
+            h.Get_Tabledata("Select * from Beruf where aktiv=1 order by bezeichnung", false, true);
             return h.ConvertDataTable<Beruf>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<Beruf> GetByID(int ID)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from Beruf where id=" + ID.ToString());
+            h.Get_Tabledata("Select * from Beruf where id=" + ID.ToString(), false, true);
             return h.ConvertDataTable<Beruf>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<Beruf> GetLast()
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select top 1 * from Beruf order by mutiert_am desc");
+            h.Get_Tabledata("Select top 1 * from Beruf order by mutiert_am desc", false, true);
             return h.ConvertDataTable<Beruf>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<Beruf> GetLastByMutierer(string Mutierer)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select top 1 * from Beruf where mutierer='" + Mutierer?.Replace("'", "''") + "' order by mutiert_am desc");
+            h.Get_Tabledata("Select top 1 * from Beruf where mutierer='" + Mutierer?.Replace("'", "''") + "' order by mutiert_am desc", false, true);
             return h.ConvertDataTable<Beruf>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<Beruf> GetbyUserSQL(string SQL)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata(SQL);
+            h.Get_Tabledata(SQL, false, true);
             return h.ConvertDataTable<Beruf>(h.dsdaten.Tables[0]).ToList();
         }
         public static int POST(Beruf Berufdata)
@@ -107,7 +107,7 @@ namespace BlazorApp.Controller
             mySql += "dbo.Firma ON dbo.FirmaBeruf.firmaID = dbo.Firma.ID INNER JOIN ";
             mySql += "dbo.Beruf ON dbo.FirmaBeruf.berufID = dbo.Beruf.ID ";
             mySql += "WHERE(dbo.Beruf.aktiv = 1) AND(dbo.FirmaBeruf.aktiv = 1) AND(dbo.Firma.aktiv = 1) AND(dbo.Firma.aktuell = 1) order by dbo.beruf.bezeichnung";
-            h.Get_Tabledata(mySql);
+            h.Get_Tabledata(mySql, false, true);
             return h.ConvertDataTable<Beruf>(h.dsdaten.Tables[0]).ToList();
         }
     }

@@ -14,7 +14,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata("Select * from Firma");
+            hh.Get_Tabledata("Select * from Firma", false, true);
 
             return hh.ConvertDataTable<Firma>(hh.dsdaten.Tables[0]);
 
@@ -25,7 +25,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select * from Firma where id={ID}");
+            hh.Get_Tabledata($"Select * from Firma where id={ID}", false, true);
 
             return hh.ConvertDataTable<Firma>(hh.dsdaten.Tables[0]);
 
@@ -35,7 +35,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata("Select top 1 * from Firma order by mutiert_am desc");
+            hh.Get_Tabledata("Select top 1 * from Firma order by mutiert_am desc", false, true);
 
             return hh.ConvertDataTable<Firma>(hh.dsdaten.Tables[0]);
 
@@ -44,7 +44,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select top 1 * from Firma where mutierer='{Mutierer?.Replace("'", "''")}' order by mutiert_am desc");
+            hh.Get_Tabledata($"Select top 1 * from Firma where mutierer='{Mutierer?.Replace("'", "''")}' order by mutiert_am desc", false, true);
 
             return hh.ConvertDataTable<Firma>(hh.dsdaten.Tables[0]);
 
@@ -54,7 +54,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"{SQL}");
+            hh.Get_Tabledata($"{SQL}", false, true);
 
             return hh.ConvertDataTable<Firma>(hh.dsdaten.Tables[0]);
 
@@ -64,7 +64,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select * from Firma where userid='{UserID?.Replace("'", "''")}'");
+            hh.Get_Tabledata($"Select * from Firma where userid='{UserID?.Replace("'", "''")}'", false, true);
 
             if (hh.dsdaten.Tables[0].Rows.Count == 0)
             {
@@ -75,7 +75,7 @@ namespace BlazorApp.Controller
                 F.mutiert_am = System.DateTime.Now;
                 F.userid = UserID;
                 POST(F);
-                hh.Get_Tabledata($"Select * from Firma where userid='{UserID?.Replace("'", "''")}'");
+                hh.Get_Tabledata($"Select * from Firma where userid='{UserID?.Replace("'", "''")}'", false, true);
             }
 
             return hh.ConvertDataTable<Firma>(hh.dsdaten.Tables[0]);

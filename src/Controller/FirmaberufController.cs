@@ -14,7 +14,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata("Select * from Firmaberuf");
+            hh.Get_Tabledata("Select * from Firmaberuf", false, true);
 
             return hh.ConvertDataTable<Firmaberuf>(hh.dsdaten.Tables[0]);
 
@@ -25,7 +25,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select * from Firmaberuf where id={ID}");
+            hh.Get_Tabledata($"Select * from Firmaberuf where id={ID}", false, true);
 
             return hh.ConvertDataTable<Firmaberuf>(hh.dsdaten.Tables[0]);
 
@@ -35,7 +35,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select * from Firmaberuf where aktiv=1 and firmaid={ID}");
+            hh.Get_Tabledata($"Select * from Firmaberuf where aktiv=1 and firmaid={ID}", false, true);
 
             return hh.ConvertDataTable<Firmaberuf>(hh.dsdaten.Tables[0]);
 
@@ -45,7 +45,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select * from Firmaberuf where aktiv=1 and ansprechpartnerid={ID}");
+            hh.Get_Tabledata($"Select * from Firmaberuf where aktiv=1 and ansprechpartnerid={ID}", false, true);
 
             return hh.ConvertDataTable<Firmaberuf>(hh.dsdaten.Tables[0]);
 
@@ -55,7 +55,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata("Select top 1 * from Firmaberuf order by mutiert_am desc");
+            hh.Get_Tabledata("Select top 1 * from Firmaberuf order by mutiert_am desc", false, true);
 
             return hh.ConvertDataTable<Firmaberuf>(hh.dsdaten.Tables[0]);
 
@@ -64,7 +64,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select top 1 * from Firmaberuf where mutierer='{Mutierer?.Replace("'", "''")}' order by mutiert_am desc");
+            hh.Get_Tabledata($"Select top 1 * from Firmaberuf where mutierer='{Mutierer?.Replace("'", "''")}' order by mutiert_am desc", false, true);
 
             return hh.ConvertDataTable<Firmaberuf>(hh.dsdaten.Tables[0]);
 
@@ -74,7 +74,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"{SQL}");
+            hh.Get_Tabledata($"{SQL}", false, true);
 
             return hh.ConvertDataTable<Firmaberuf>(hh.dsdaten.Tables[0]);
 

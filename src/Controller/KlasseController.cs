@@ -15,7 +15,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata("Select * from Klasse");
+            hh.Get_Tabledata("Select * from Klasse", false, true);
 
             return hh.ConvertDataTable<Klasse>(hh.dsdaten.Tables[0]);
 
@@ -25,7 +25,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata("Select * from Klasse where aktiv=1");
+            hh.Get_Tabledata("Select * from Klasse where aktiv=1", false, true);
 
             return hh.ConvertDataTable<Klasse>(hh.dsdaten.Tables[0]);
 
@@ -34,7 +34,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select * from Klasse where id={ID}");
+            hh.Get_Tabledata($"Select * from Klasse where id={ID}", false, true);
 
             return hh.ConvertDataTable<Klasse>(hh.dsdaten.Tables[0]);
 
@@ -44,7 +44,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select * from Klasse where aktiv=1 and lehrerid={ID}");
+            hh.Get_Tabledata($"Select * from Klasse where aktiv=1 and lehrerid={ID}", false, true);
 
             return hh.ConvertDataTable<Klasse>(hh.dsdaten.Tables[0]);
 
@@ -54,7 +54,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata("Select top 1 * from Klasse order by mutiert_am desc");
+            hh.Get_Tabledata("Select top 1 * from Klasse order by mutiert_am desc", false, true);
 
             return hh.ConvertDataTable<Klasse>(hh.dsdaten.Tables[0]);
 
@@ -63,7 +63,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select top 1 * from Klasse where mutierer='{Mutierer?.Replace("'", "''")}' order by mutiert_am desc");
+            hh.Get_Tabledata($"Select top 1 * from Klasse where mutierer='{Mutierer?.Replace("'", "''")}' order by mutiert_am desc", false, true);
 
             return hh.ConvertDataTable<Klasse>(hh.dsdaten.Tables[0]);
 
@@ -73,7 +73,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"{SQL}");
+            hh.Get_Tabledata($"{SQL}", false, true);
 
             return hh.ConvertDataTable<Klasse>(hh.dsdaten.Tables[0]);
 
@@ -167,7 +167,7 @@ namespace BlazorApp.Controller
             ddr[1] = KlasseID.ToString();
             dt.Rows.Add(ddr);
 
-            return HH.Get_Tabledata("chkklasse", true, false, parameter: dt);
+            return HH.Get_Tabledata("chkklasse", true, false, sp_params: dt);
 
         }
 

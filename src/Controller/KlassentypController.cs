@@ -14,7 +14,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata("Select * from Klassentyp");
+            hh.Get_Tabledata("Select * from Klassentyp", false, true);
 
             return hh.ConvertDataTable<Klassentyp>(hh.dsdaten.Tables[0]);
 
@@ -24,7 +24,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select * from Klassentyp where aktiv=1");
+            hh.Get_Tabledata($"Select * from Klassentyp where aktiv=1", false, true);
 
             return hh.ConvertDataTable<Klassentyp>(hh.dsdaten.Tables[0]);
 
@@ -33,7 +33,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select * from Klassentyp where id={ID}");
+            hh.Get_Tabledata($"Select * from Klassentyp where id={ID}", false, true);
 
             return hh.ConvertDataTable<Klassentyp>(hh.dsdaten.Tables[0]);
 
@@ -43,7 +43,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata("Select top 1 * from Klassentyp order by mutiert_am desc");
+            hh.Get_Tabledata("Select top 1 * from Klassentyp order by mutiert_am desc", false, true);
 
             return hh.ConvertDataTable<Klassentyp>(hh.dsdaten.Tables[0]);
 
@@ -52,7 +52,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select top 1 * from Klassentyp where mutierer='{Mutierer?.Replace("'", "''")}' order by mutiert_am desc");
+            hh.Get_Tabledata($"Select top 1 * from Klassentyp where mutierer='{Mutierer?.Replace("'", "''")}' order by mutiert_am desc", false, true);
 
             return hh.ConvertDataTable<Klassentyp>(hh.dsdaten.Tables[0]);
 
@@ -62,7 +62,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"{SQL}");
+            hh.Get_Tabledata($"{SQL}", false, true);
 
             return hh.ConvertDataTable<Klassentyp>(hh.dsdaten.Tables[0]);
 

@@ -11,7 +11,7 @@ namespace BlazorApp.Controller
         {
             Helper.HttpClientHelper CH = new Helper.HttpClientHelper();
 
-            CH.CallService("Optionen", "", WebMethod: "GET");
+            CH.CallService("Optionen", "", "GET", null);
 
             return JsonConvert.DeserializeObject<List<BWPMModels.MyScriptGenerator>>(CH.Results.daten);
 
@@ -22,7 +22,7 @@ namespace BlazorApp.Controller
 
             Helper.HttpClientHelper CH = new Helper.HttpClientHelper();
 
-            CH.CallService("MyScript", $"{fnkt},{tablename}", WebMethod: "GET");
+            CH.CallService("MyScript", $"{fnkt},{tablename}", "GET", null);
 
             return JsonConvert.DeserializeObject<List<BWPMModels.MyScriptGenerator>>(CH.Results.daten);
         }

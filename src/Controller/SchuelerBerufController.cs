@@ -142,6 +142,18 @@ namespace BlazorApp.Controller
 			else
 			{return true;}
 		}
+		/// <summary>
+		/// Methode zur Annahme der Getanfrage zur Prüfung auf doppelte Berufswünsche
+		/// <param name="SchuelerID">int: SchuelerID</param>
+		/// <returns>bool: True wenn ein Beruf mehrfach gewünscht ist</returns>
+		/// </summary>
+		public static bool Has_Dublicates(int SchuelerID)
+		{
+			dbhelper dbh = new dbhelper();
+			// Daten an der Datenbank anfordern
+			dbh.Get_Tabledata("Select berufid from schuelerberuf where aktiv=1 and schuelerid=" + SchuelerID.ToString() + " group by berufid having count(*)>1", false, true, null);
+			return dbh.dsdaten.Tables[0].Rows.Count > 0;
+		}
 		#endregion
 
 		#region POST PUT DELETE

@@ -50,6 +50,18 @@ namespace BlazorApp.Controller
 			return dbh.ConvertDataTable<Schueler>(dbh.dsdaten.Tables[0]);
 		}
 		/// <summary>
+		/// Methode zur Annahme der Getanfrage aller aktiven Data
+		/// <returns>List<Schueler>: eine Liste von Datentypen Schueler</returns>
+		/// </summary>
+		public static List<Schueler> GetAllActiveData()
+		{
+			dbhelper dbh = new dbhelper();
+			// Daten an der Datenbank anfordern
+			dbh.Get_Tabledata("Select * from Schueler where aktiv=1 order by name, vorname", false, true, null);
+			// Typenumwandlung von DataSet nach List
+			return dbh.ConvertDataTable<Schueler>(dbh.dsdaten.Tables[0]);
+		}
+		/// <summary>
 		/// Methode zur Annahme der Getanfrage mit übergebenen KlasseID
 		/// <param name="ID">ID</param>
 		/// <returns>List<Schueler>: eine Liste von Datentypen Schueler</returns>

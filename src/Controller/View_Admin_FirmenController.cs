@@ -14,7 +14,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata("Select * from View_Admin_Firmen");
+            hh.Get_Tabledata("Select * from View_Admin_Firmen", false, true);
 
             return hh.ConvertDataTable<View_Admin_Firmen>(hh.dsdaten.Tables[0]);
 
@@ -25,7 +25,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select * from View_Admin_Firmen where id={ID}");
+            hh.Get_Tabledata($"Select * from View_Admin_Firmen where id={ID}", false, true);
 
             return hh.ConvertDataTable<View_Admin_Firmen>(hh.dsdaten.Tables[0]);
 
@@ -35,7 +35,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata("Select top 1 * from View_Admin_Firmen order by mutiert_am desc");
+            hh.Get_Tabledata("Select top 1 * from View_Admin_Firmen order by mutiert_am desc", false, true);
 
             return hh.ConvertDataTable<View_Admin_Firmen>(hh.dsdaten.Tables[0]);
 
@@ -44,7 +44,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"Select top 1 * from View_Admin_Firmen where mutierer='{Mutierer?.Replace("'", "''")}' order by mutiert_am desc");
+            hh.Get_Tabledata($"Select top 1 * from View_Admin_Firmen where mutierer='{Mutierer?.Replace("'", "''")}' order by mutiert_am desc", false, true);
 
             return hh.ConvertDataTable<View_Admin_Firmen>(hh.dsdaten.Tables[0]);
 
@@ -54,7 +54,7 @@ namespace BlazorApp.Controller
         {
             var hh = new Helper.dbhelper();
 
-            hh.Get_Tabledata($"{SQL}");
+            hh.Get_Tabledata($"{SQL}", false, true);
 
             return hh.ConvertDataTable<View_Admin_Firmen>(hh.dsdaten.Tables[0]);
 

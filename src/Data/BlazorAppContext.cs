@@ -10,5 +10,19 @@ namespace BlazorApp.Data
             : base(options)
         {
         }
+
+        // The controllers also read the Identity tables through Helper/dbhelper, which types values by
+        // the declared column type (bit → bool) and compares text case-insensitively, as SQL Server did.
+        protected override void OnModelCreating(ModelBuilder builder)
+        {
+            base.OnModelCreating(builder);
+            foreach (var property in builder.Model.GetEntityTypes().SelectMany(t => t.GetProperties()))
+            {
+                if (property.ClrType == typeof(bool))
+                    property.SetColumnType("bit");
+                if (property.ClrType == typeof(string))
+                    property.SetCollation("NOCASE");
+            }
+        }
     }
 }

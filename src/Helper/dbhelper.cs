@@ -77,7 +77,7 @@ namespace BlazorApp.Helper
         {
             var builder = new ConfigurationBuilder()
             .SetBasePath(Directory.GetCurrentDirectory())
-            .AddJsonFile("appsettings.json", true, true);
+            .AddJsonFile("appsettings.json", true, false);
 
             return builder.Build();
         }
@@ -96,7 +96,7 @@ namespace BlazorApp.Helper
                 if (Tablename.IndexOf("@@Mandantnr@@") > 0)
                     Tablename = Tablename.Replace("@@Mandantnr@@", "");
                 command.CommandText = Tablename;
-                foreach (DataRow dr in SP_Parameters.Rows)
+                foreach (DataRow dr in (sp_params ?? SP_Parameters).Rows)
                 {
                     command.Parameters.Add(dr["Paramname"].ToString(), SqlDbType.VarChar);
                     command.Parameters[command.Parameters.Count - 1].Value = dr["Paramvalue"].ToString();
@@ -121,6 +121,18 @@ namespace BlazorApp.Helper
             dsdaten.Tables.Clear();
             dadaten = new SqlDataAdapter(Tablename, connectionstring);
             dadaten.Fill(dsdaten, Tablename);
+        }
+
+        public void Exec_SQL(String SQL)
+        {
+            SqlConnection Con = new SqlConnection();
+            Con.ConnectionString = connectionstring;
+            Con.Open();
+            SqlCommand command = new SqlCommand();
+            command.Connection = Con;
+            command.CommandText = SQL;
+            command.ExecuteNonQuery();
+            Con.Close();
         }
 
         public void Update_Tabeldata()

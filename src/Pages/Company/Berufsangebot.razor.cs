@@ -3,9 +3,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using BlazorApp.Controller;
 using BlazorApp.Pages.Admin;
-using PRINEFENModels;
+using BWPMModels;
 using Microsoft.AspNetCore.Components;
-using FastReport;
 using Blazored.SessionStorage;
 using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Notifications;
@@ -54,16 +53,16 @@ namespace BlazorApp.Pages.Company
         private SfGrid<Firmaberuf> Grid { get; set; }
 
         public List<Ansprechpartner> ansprechpartner { get; set; }
-        public List<PRINEFENModels.Firma> Firmendaten { get; set; }
+        public List<BWPMModels.Firma> Firmendaten { get; set; }
         public List<Beruf> berufe = new List<Beruf>();
-        public List<PRINEFENModels.Beruf> _berufe { get; set; } = BerufController.GetAllAktiveData();
+        public List<BWPMModels.Beruf> _berufe { get; set; } = BerufController.GetAllAktiveData();
         public List<Zeit> zeiten = new List<Zeit>();
 
-        public List<PRINEFENModels.Zeiten> _zeiten { get; set; } = ZeitenController.GetAllAktiveData();
-        public List<PRINEFENModels.Klassentyp> klassentyp { get; set; } = KlassentypController.GetAllAktiveData();
+        public List<BWPMModels.Zeiten> _zeiten { get; set; } = ZeitenController.GetAllAktiveData();
+        public List<BWPMModels.Klassentyp> klassentyp { get; set; } = KlassentypController.GetAllAktiveData();
         public List<Firmaberuf> GridData { get; set; }
 
-        private PRINEFENModels.Firma _firma { get; set; } = new Firma();
+        private BWPMModels.Firma _firma { get; set; } = new Firma();
         public List<AP> lap = new List<AP>();
         public string[] BerufID;
         public string[] AnsprechpartnerID;
@@ -95,7 +94,7 @@ namespace BlazorApp.Pages.Company
 
         protected override async Task OnInitializedAsync()
         {
-            foreach (PRINEFENModels.Beruf item in _berufe)
+            foreach (BWPMModels.Beruf item in _berufe)
             {
                 var be = new Beruf();
                 be.id = item.ID;
@@ -103,7 +102,7 @@ namespace BlazorApp.Pages.Company
                 berufe.Add(be);
             }
 
-            foreach (PRINEFENModels.Zeiten item in _zeiten)
+            foreach (BWPMModels.Zeiten item in _zeiten)
             {
                 var ze = new Zeit();
                 ze.id = item.ID;
@@ -227,7 +226,7 @@ namespace BlazorApp.Pages.Company
             }
             else
             {
-                PRINEFENModels.Firmaberuf newfirmaberuf = new Firmaberuf();
+                BWPMModels.Firmaberuf newfirmaberuf = new Firmaberuf();
                 newfirmaberuf.firmaID = Convert.ToInt32(firmaid);
                 newfirmaberuf.berufID = berufid;
                 newfirmaberuf.ansprechpartnerID = ansprechid;
@@ -317,7 +316,7 @@ namespace BlazorApp.Pages.Company
             for (int i = 1; i <= PageCount; i++)
             {
                 // Get the records in the current view page using the GetCurrentViewRecords method of Grid.
-                List<PRINEFENModels.Firmaberuf> Rows = await Grid.GetCurrentViewRecords();
+                List<BWPMModels.Firmaberuf> Rows = await Grid.GetCurrentViewRecords();
                 for (int j = 0; j < Grid.PageSettings.PageSize; j++)
                 {
                     // Compare the ID Value with the obtained Row data.

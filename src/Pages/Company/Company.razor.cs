@@ -16,7 +16,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
-using FastReport.Utils;
 using Syncfusion.Blazor.RichTextEditor;
 using Blazored.SessionStorage;
 

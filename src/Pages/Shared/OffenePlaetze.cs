@@ -15,10 +15,7 @@ using Microsoft.AspNetCore.Components;
 
 
 using BWPMModels;
-using BWPM.Shared;
 using BlazorApp.Controller;
-using BlazorApp.Classes;
-using BlazorApp.DBModel;
 using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.Buttons;

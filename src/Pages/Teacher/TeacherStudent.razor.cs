@@ -857,7 +857,7 @@ namespace BlazorApp.Pages.Teacher
             _db.add_sp_param("Param1", args.Data[0].ID.ToString());
             _db.add_sp_param("Param2", userid.ToString());
             _db.add_sp_param("Param3", args.DropIndex.ToString());
-            _db.Get_Tabledata("sp_set_prio_schuelerberuf");
+            _db.Get_Tabledata("sp_set_prio_schuelerberuf", true, false);
             args.Data[0].prioritaet = Convert.ToInt32(args.DropIndex) + 1;
             update_griddata();
             pruefung();
@@ -954,7 +954,7 @@ namespace BlazorApp.Pages.Teacher
             klassehinweis = "";
             BlazorApp.Helper.dbhelper _db = new BlazorApp.Helper.dbhelper();
             _db.add_sp_param("Param1", KlasseID.ToString());
-            _db.Get_Tabledata("sp_chk_klasse");
+            _db.Get_Tabledata("sp_chk_klasse", true, false);
             if (_db.dsdaten.Tables[0].Rows[0][0].ToString() != _db.dsdaten.Tables[0].Rows[0][1].ToString())
             {
                 klassehinweis = klassehinweis + "\r\n- " + _db.dsdaten.Tables[0].Rows[0][1].ToString() + " von " +

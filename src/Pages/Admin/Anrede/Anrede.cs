@@ -1,8 +1,6 @@
 using BlazorApp.Controller;
 using BlazorApp.Data;
-using BlazorApp.Localization;
 using BWPMModels;
-using BWPMModels.ModelsDTO;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;

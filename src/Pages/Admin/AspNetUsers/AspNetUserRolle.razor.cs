@@ -518,7 +518,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
                 user.LockoutEnabled = true;
                 user.AccessFailedCount = 0;
 
-                var rest1 = BlazorApp.Controller.AspNetUsersController.POST(user);
+                BlazorApp.Controller.AspNetUsersController.POST(user);
 
                 TmpRolle = BlazorApp.Controller.AspNetRolesController.GetByName(stringChecked);
                 BWPMModels.AspNetRoles roll = new BWPMModels.AspNetRoles();
@@ -527,7 +527,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
                 rolle.UserId = gid.ToString();
                 rolle.RoleId = roll.Id;
 
-                var resy = BlazorApp.Controller.AspNetUserRolesController.POST(rolle);
+                BlazorApp.Controller.AspNetUserRolesController.POST(rolle);
 
                 this.NewUserIsVisible = false;
                 Grid.Refresh();
@@ -617,7 +617,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
                     rolle.RoleId = Args.Data.RoleId;
                     rolle.UserId = Args.Data.Id;
 
-                    var res = BlazorApp.Controller.AspNetUserRolesController.PUT(rolle);
+                    BlazorApp.Controller.AspNetUserRolesController.PUT(rolle);
 
                 }
             }

@@ -6,7 +6,6 @@ using Microsoft.JSInterop;
 using Radzen;
 using Radzen.Blazor;
 using BlazorApp.Controller;
-using BlazorApp.Services;
 using BlazorApp.Shared;
 using Microsoft.EntityFrameworkCore;
 using System;

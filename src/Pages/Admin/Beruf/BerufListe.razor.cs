@@ -1,6 +1,5 @@
 using BlazorApp.Controller;
 using BWPMModels;
-using BWPMModels.Controller;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Syncfusion.Blazor.Grids;

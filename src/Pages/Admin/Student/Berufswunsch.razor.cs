@@ -17,10 +17,7 @@ using BlazorApp.Pages.Shared;
 using Microsoft.AspNetCore.Components;
 
 using BWPMModels;
-using BWPM.Shared;
 using BlazorApp.Controller;
-using BlazorApp.Classes;
-using BlazorApp.DBModel;
 using Syncfusion.Blazor.RichTextEditor;
 
 

@@ -551,7 +551,7 @@ namespace BlazorApp.Pages.Admin.Student
             klassehinweis = "";
             dbhelper dbh = new dbhelper();
             dbh.add_sp_param("Param1", KlasseID.ToString());
-            dbh.Get_Tabledata("sp_chk_klasse");
+            dbh.Get_Tabledata("sp_chk_klasse", true, false);
             // Rows[0] requires sp_chk_klasse to return at least one row. If column 0 and column 1
             // differ, the text shows red, for example "- 18 von 20 Schüler erfasst"; if they are
             // equal, it shows green.

@@ -15,19 +15,15 @@ namespace BlazorApp.Pages.Admin.Teacher
     using Microsoft.AspNetCore.Components.Web;
     using Microsoft.JSInterop;
     using Syncfusion.Blazor.Grids;
-    using JQueryDataModel.Command;
     using BlazorApp;
     using BWPMModels;
-    using BWPMShared;
     using BlazorApp.Controller;
-    using BWPMModels.Command;
     using Blazored.SessionStorage;
     using Syncfusion.Blazor.Kanban;
     using Syncfusion.Blazor.DropDowns;
     using Syncfusion.Blazor.Notifications;
     using System.Security.Principal;
     using System.Security.Claims;
-    using BlazorApp.Components;
 
     [Route("/Admin/Teacher/Teacher")]
     public class Teacher : ListBase

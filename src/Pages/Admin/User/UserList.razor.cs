@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using BlazorApp.Controller;
 using BlazorApp.Data;
-using BlazorApp.Pages.Progress;
 using BWPMModels;
 using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Grids;
@@ -16,9 +15,6 @@ using Syncfusion.Blazor.Calendars;
 using Syncfusion.Blazor.Notifications;
 using Syncfusion.Blazor.Kanban;
 using Microsoft.AspNetCore.Components.Authorization;
-using BlazorApp.Controller.Progress;
-using BlazorApp.Pages.Collaboration;
-using BlazorApp.Data.Admin;
 using Blazored.SessionStorage;
 namespace BlazorApp.Pages.Admin.User
 {

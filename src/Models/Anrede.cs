@@ -1,0 +1,14 @@
+using System;
+
+namespace BWPMModels
+{
+    public class Anrede
+    {
+        public int ID { get; set; }
+        public string bezeichnung { get; set; } = "";
+        public bool aktiv { get; set; }
+        public DateTime erstellt_am { get; set; }
+        public DateTime mutiert_am { get; set; }
+        public string mutierer { get; set; } = "";
+    }
+}

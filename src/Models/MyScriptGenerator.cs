@@ -1,0 +1,6 @@
+namespace BWPMModels
+{
+    public class MyScriptGenerator
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace BWPMModels
+{
+    public class View_Zuteilung
+    {
+        public int id { get; set; }
+        public int BerufID { get; set; }
+    }
+}
