@@ -530,6 +530,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
                 BlazorApp.Controller.AspNetUserRolesController.POST(rolle);
 
                 this.NewUserIsVisible = false;
+                GridData = BlazorApp.Controller.AspNetUserRolleController.GetAllData();
                 Grid.Refresh();
             }
 
