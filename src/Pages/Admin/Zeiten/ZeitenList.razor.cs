@@ -238,13 +238,12 @@ namespace BlazorApp.Pages.Admin.Zeiten
         }
         public async Task OnCompletedHandler(ActionEventArgs<Zeiten> Args)
         {
-            // Refresh fires after row drag and drop, among other cases. Only the rows on the
-            // current page are renumbered from 1 and saved, so a page of 3 rows gets reihenfolge
-            // 1, 2, 3 whatever page it is.
+            // Refresh fires after row drag and drop, among other cases. The rows on the current
+            // page are renumbered from their place in the whole list and saved.
             if (Args.RequestType == Action.Refresh)
             {
                 var Rows = await Grid.GetCurrentViewRecords();
-                var order = 1;
+                var order = GridData.IndexOf(Rows[0]) + 1;
                 foreach (var row in Rows)
                 {
                     row.reihenfolge = order;
