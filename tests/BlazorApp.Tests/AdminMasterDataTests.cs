@@ -51,6 +51,13 @@ namespace BlazorApp.Tests
             cut.FindAll(".e-footer-content button").Single(b => b.TextContent == "Save").Click();
         }
 
+        [Fact]
+        public void The_dashboard_renders()
+        {
+            using var ctx = new PageTestContext("Administrators", Admin);
+            Assert.StartsWith("<style>", ctx.Render<Pages.Admin.Dashboard.Dashboard>().Markup);
+        }
+
         [Theory]
         [MemberData(nameof(Pages))]
         public void The_list_shows_the_rows_of_the_table(string name)
