@@ -38,6 +38,7 @@ namespace BlazorApp.Pages.Shared
         /// <summary>
         /// Set by the parent before a place is assigned; still 0 if the parent never set it.
         /// </summary>
+        [Parameter]
         public int SchuelerID { get; set; }
         private SfGrid<View_Offene_Plaetze> GridZuteilung { get; set; }
         public List<View_Offene_Plaetze> GridDataZuteilung { get; set; }
@@ -64,9 +65,11 @@ namespace BlazorApp.Pages.Shared
         public void ReloadData(int IBerufID, int IKlassentypID)
         {
             // Replaces the whole data source for the given occupation and class type, then forces
-            // the grid to redraw.
+            // the grid to redraw; a call from the parent does not render this component, so it
+            // renders itself to hand the new list to the grid.
             GridDataZuteilung = ZuteilungController.GetOffenePlaetze(IBerufID, IKlassentypID);
             this.GridZuteilung.Refresh();
+            StateHasChanged();
 
         }
 

@@ -118,9 +118,10 @@ namespace BlazorApp.Pages.Admin.Student
         //Init der Seite
         protected override async Task OnInitializedAsync()
         {
-            // userid is stamped into mutierer on every write made on this page.
+            // userid is stamped into mutierer on every write made on this page; without a UserID in
+            // the session it is the signed-in user's first claim, as the other admin pages store it.
             lehrerID = await sessionStorage.GetItemAsync<string>("LehrerID");
-            userid = await sessionStorage.GetItemAsync<string>("UserID");
+            userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
             //Klassendaten holen
             Klasse = KlasseController.GetAllActiveData();
             intKlasse.Clear();

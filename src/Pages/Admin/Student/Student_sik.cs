@@ -74,7 +74,7 @@ namespace BlazorApp.Pages.Admin.Student
         public List<Klassentyp> klassentyp { get; set; } = Controller.KlassentypController.GetAllAktiveData();
 
         private Schueler _schueler { get; set; } = new Schueler();
-        public List<Beruf> berufe { get; set; } = Controller.BerufController.GetBerufsangebot();
+        public List<BWPMModels.Beruf> berufe { get; set; } = Controller.BerufController.GetBerufsangebot();
 
         public void GridClicked()
         {
@@ -84,6 +84,10 @@ namespace BlazorApp.Pages.Admin.Student
         {
             string testwert = "";
             testwert = wert;
+            // An assignment was made: reload the pupil's assignments and the open places of the
+            // clicked wish.
+            update_griddata();
+            OP.ReloadData(ZuteilungBerufID, _schueler.klassentypID);
         }
         public bool InitialRender { get; set; }
 
@@ -111,6 +115,7 @@ namespace BlazorApp.Pages.Admin.Student
         private Lehrer _lehrer { get; set; } = new Lehrer();
 
         public int ZuteilungID = 0;
+        public int ZuteilungBerufID = 0;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -423,6 +428,7 @@ namespace BlazorApp.Pages.Admin.Student
                 grid.AddAttribute(245, "OnActionBegin", EventCallback.Factory.Create<ActionEventArgs<SchuelerBeruf>>(this, OnBeginHandler));
                 grid.AddAttribute(246, "OnActionComplete", EventCallback.Factory.Create<ActionEventArgs<SchuelerBeruf>>(this, OnCompletedHandler));
                 grid.AddAttribute(247, "OnDataBound", EventCallback.Factory.Create<BeforeDataBoundArgs<SchuelerBeruf>>(this, RowDataBoundHandler));
+                grid.AddAttribute(248, "OnRecordClick", EventCallback.Factory.Create<RecordClickEventArgs<SchuelerBeruf>>(this, Berufswunsch_Click));
                 grid.CloseComponent();
                 grid.OpenComponent<GridColumns>(249);
                 grid.AddAttribute(250, "ChildContent", (RenderFragment)(columns =>
@@ -450,7 +456,7 @@ namespace BlazorApp.Pages.Admin.Student
                     columns.AddAttribute(270, "Visible", false);
                     columns.CloseComponent();
 
-                    columns.OpenComponent<GridForeignColumn<Beruf>>(272);
+                    columns.OpenComponent<GridForeignColumn<BWPMModels.Beruf>>(272);
                     columns.AddAttribute(273, "Field", "berufID");
                     columns.AddAttribute(274, "HeaderText", "Beruf");
                     columns.AddAttribute(275, "ForeignKeyField", "ID");
@@ -953,6 +959,7 @@ namespace BlazorApp.Pages.Admin.Student
 
         void update_griddata()
         {
+            GridData = Controller.SchuelerBerufController.GetBySchuelerID(SchuelerID);
             // Both assignment grids share this list, so a reload refreshes both.
             GridDataZuteilung = Controller.ZuteilungController.GetZuteilungBySchuelerID(SchuelerID);
         }
@@ -1128,6 +1135,9 @@ namespace BlazorApp.Pages.Admin.Student
         public void Berufswunsch_Click(RecordClickEventArgs<SchuelerBeruf> args)
         {
             GridDataView_Zutielung = Controller.ZuteilungController.GetZuteilungen(args.RowData.schuelerID.ToString(), args.RowData.berufID.ToString());
+            // The open places of the wish's occupation for the pupil's class type.
+            ZuteilungBerufID = args.RowData.berufID;
+            OP.ReloadData(ZuteilungBerufID, _schueler.klassentypID);
 
         }
 
