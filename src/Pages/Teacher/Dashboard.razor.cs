@@ -267,7 +267,7 @@ namespace BlazorApp.Pages.Teacher
         /// The title is inserted as raw markup, so it must be markup-safe. The buttonId should be
         /// unique on the page because the tooltip finds its button by the selector #buttonId.
         /// </summary>
-        private void RenderCardHeader(RenderTreeBuilder builder, int sequence, string headerClass, string title, string buttonId, Action onClick, string tooltip)
+        private void RenderCardHeader(RenderTreeBuilder builder, int sequence, string headerClass, string title, string buttonId, System.Action onClick, string tooltip)
         {
             builder.OpenRegion(sequence);
             builder.OpenElement(0, "h6");

@@ -144,6 +144,9 @@ namespace BlazorApp.Pages.Teacher
                     Lehrerdaten = LehrerController.GetByUserID(userid);
                 }
                 _lehrer = Lehrerdaten.First();
+                // The selects show their first option for an empty value; the model takes what they show.
+                _lehrer.anredeID ??= 1;
+                _lehrer.schulhausID ??= _schulhaus.FirstOrDefault()?.ID;
                 GridData = KlasseController.GetByLehrerID(_lehrer.ID);
                 await sessionStorage.SetItemAsync("LehrerID", _lehrer.ID.ToString());
             }
