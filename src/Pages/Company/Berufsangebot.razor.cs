@@ -153,6 +153,7 @@ namespace BlazorApp.Pages.Company
             }
             PlatzID = "1";
             KlassenTypID = "1";
+            StateHasChanged();
         }
         private async Task get_ansprechaprtner(string firmaid)
         {

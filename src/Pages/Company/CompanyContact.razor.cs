@@ -52,7 +52,7 @@ namespace BlazorApp.Pages.Company
 			if (ShowDialog)
 			{
 				ShowDialog = false; //true nur in OnAfterRenderAsyn
-				NavigationManager.NavigateTo("/Company/CompanyContact", false);
+				NavigationManager.NavigateTo("/Company/Company", false);
 			}
 			else
 			{
@@ -67,6 +67,7 @@ namespace BlazorApp.Pages.Company
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
+			if (!firstRender) return;
 			userid = await sessionStorage.GetItemAsync<string>("UserID");
 			if (paramfid != 0)  //Beim Wechsel von der Firmenübersicht her oder wenn eine Firma (admin) bearbeitet wird
 			{
@@ -81,10 +82,12 @@ namespace BlazorApp.Pages.Company
 
             if (_firma.nameZ1 == "") { 
 				ShowDialog = true;
+				StateHasChanged();
 				return;
 			}
 
 			GridData = AnsprechpartnerController.GetByFirmaID(_firma.ID);  //Aktuell angemeldet
+			StateHasChanged();
 		}
 
 

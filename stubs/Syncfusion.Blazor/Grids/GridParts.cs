@@ -190,9 +190,9 @@ namespace Syncfusion.Blazor
 
         public static string Text(object value) => Convert.ToString(value, CultureInfo.InvariantCulture);
 
-        /// <summary>Each item's valueField (as TKey) and textField (as text).</summary>
+        /// <summary>Each item's valueField (as TKey) and textField (as text); none while valueField is not known yet.</summary>
         public static List<KeyValuePair<TKey, string>> Options<TKey>(IEnumerable items, string valueField, string textField) =>
-            (items ?? Array.Empty<object>()).Cast<object>()
+            (valueField == null ? Array.Empty<object>() : items ?? Array.Empty<object>()).Cast<object>()
                 .Select(item => new KeyValuePair<TKey, string>(As<TKey>(Get(item, valueField)), Text(Get(item, textField))))
                 .ToList();
 
