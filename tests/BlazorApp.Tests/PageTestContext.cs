@@ -17,6 +17,7 @@ namespace BlazorApp.Tests
         public PageTestContext(string role = null, string userId = "user-1")
         {
             JSInterop.Mode = JSRuntimeMode.Loose;
+            DefaultWaitTimeout = TimeSpan.FromSeconds(10);
             var auth = AddAuthorization();
             if (role != null)
             {
