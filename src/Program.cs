@@ -35,15 +35,8 @@ var app = builder.Build();
 
 using (var scope = app.Services.CreateScope())
 {
-    var db = scope.ServiceProvider.GetRequiredService<BlazorAppContext>();
-    if (db.Database.EnsureCreated())
-    {
-        var connection = db.Database.GetDbConnection();
-        connection.Open();
-        using var command = connection.CreateCommand();
-        command.CommandText = File.ReadAllText(Path.Combine(app.Environment.ContentRootPath, "Database", "schema.sql"));
-        command.ExecuteNonQuery();
-    }
+    scope.ServiceProvider.GetRequiredService<BlazorAppContext>()
+        .CreateDatabase(Path.Combine(app.Environment.ContentRootPath, "Database", "schema.sql"));
 }
 
 app.UseStaticFiles();

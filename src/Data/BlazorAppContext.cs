@@ -11,6 +11,22 @@ namespace BlazorApp.Data
         {
         }
 
+        /// <summary>
+        /// Creates the database when it does not exist yet: EF Core's Identity tables, then the
+        /// program's tables, views and rows from the given schema.sql.
+        /// </summary>
+        public void CreateDatabase(string schemaFile)
+        {
+            if (Database.EnsureCreated())
+            {
+                var connection = Database.GetDbConnection();
+                connection.Open();
+                using var command = connection.CreateCommand();
+                command.CommandText = File.ReadAllText(schemaFile);
+                command.ExecuteNonQuery();
+            }
+        }
+
         // The controllers also read the Identity tables through Helper/dbhelper, which types values by
         // the declared column type (bit → bool) and compares text case-insensitively, as SQL Server did.
         protected override void OnModelCreating(ModelBuilder builder)

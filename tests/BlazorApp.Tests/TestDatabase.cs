@@ -9,7 +9,7 @@ using Xunit;
 namespace BlazorApp.Tests
 {
     /// <summary>
-    /// A fresh SQLite database made as Program.cs makes it (the Identity tables by EF Core's
+    /// A fresh SQLite database made by BlazorAppContext.CreateDatabase, as Program.cs makes it (the Identity tables by EF Core's
     /// EnsureCreated, then Database/schema.sql), in a temporary directory with an appsettings.json
     /// naming it. That directory is the current directory while the tests run, because
     /// Helper/dbhelper reads appsettings.json from there. Use it through [Collection(TestDatabase.Collection)].
@@ -29,12 +29,7 @@ namespace BlazorApp.Tests
             Environment.CurrentDirectory = Directory;
             var options = new DbContextOptionsBuilder<BlazorAppContext>().UseSqlite(ConnectionString).Options;
             using var context = new BlazorAppContext(options);
-            context.Database.EnsureCreated();
-            var connection = context.Database.GetDbConnection();
-            connection.Open();
-            using var command = connection.CreateCommand();
-            command.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Database", "schema.sql"));
-            command.ExecuteNonQuery();
+            context.CreateDatabase(Path.Combine(AppContext.BaseDirectory, "Database", "schema.sql"));
         }
 
         public void Dispose()
