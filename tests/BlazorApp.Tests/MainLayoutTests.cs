@@ -1,5 +1,7 @@
 using BlazorApp.Shared;
 using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 using Radzen.Blazor;
 using Xunit;
 
@@ -26,6 +28,18 @@ namespace BlazorApp.Tests
             var links = ctx.Render<MainLayout>().FindAll(".rz-panel-menu a").Select(a => a.GetAttribute("href")).ToList();
 
             Assert.Equal(new[] { "/identity/account/login", "/identity/account/registercompany", "/identity/account/registerteacher" }, links);
+        }
+
+        [Theory]
+        [InlineData("Firma", "/Company/Dashboard")]
+        [InlineData("Lehrer", "/Teacher/Dashboard")]
+        [InlineData(null, "/")]
+        public void The_start_page_sends_a_user_to_the_Uebersicht_of_their_role(string role, string path)
+        {
+            using var ctx = new PageTestContext(role);
+            ctx.Render<BlazorApp.Pages.Index>();
+
+            Assert.Equal(path, new Uri(ctx.Services.GetRequiredService<NavigationManager>().Uri).AbsolutePath);
         }
 
         [Fact]
