@@ -11,7 +11,8 @@ namespace BlazorApp.Controller
         public static List<LehrerKlassenuebersicht> GetByLehrerID(int ID)
         {
             var s = new dbhelper();
-            s.Get_Tabledata("Select * from LehrerKlassenuebersicht where LehrerID=" + ID + " order by Klasse", false, true);
+            s.add_sp_param("LehrerID", ID.ToString());
+            s.Get_Tabledata("Select * from LehrerKlassenuebersicht where LehrerID=@LehrerID order by Klasse", false, true);
             return s.ConvertDataTable<LehrerKlassenuebersicht>(s.dsdaten.Tables[0]).ToList();
         }
     }

@@ -151,7 +151,8 @@ namespace BlazorApp.Controller
 		{
 			dbhelper dbh = new dbhelper();
 			// Daten an der Datenbank anfordern
-			dbh.Get_Tabledata("Select berufid from schuelerberuf where aktiv=1 and schuelerid=" + SchuelerID.ToString() + " group by berufid having count(*)>1", false, true, null);
+			dbh.add_sp_param("SchuelerID", SchuelerID.ToString());
+			dbh.Get_Tabledata("Select berufid from schuelerberuf where aktiv=1 and schuelerid=@SchuelerID group by berufid having count(*)>1", false, true, null);
 			return dbh.dsdaten.Tables[0].Rows.Count > 0;
 		}
 		#endregion

@@ -17,11 +17,12 @@ namespace BlazorApp.Controller
             return s.ConvertDataTable<User>(s.dsdaten.Tables[0]).ToList();
         }
 
-        // A row whose ID is 0 is new and is inserted; any other is updated.
+        // A row whose ID is 0 is new and is inserted, and then carries its new ID; any other is updated.
         public static void savedata(User Userdata)
         {
             var s = new dbhelper();
-            s.Get_Tabeldata_for_Update("Select top 1 * from [User] where id=" + Userdata.ID, false, true);
+            s.add_sp_param("ID", Userdata.ID.ToString());
+            s.Get_Tabeldata_for_Update("Select top 1 * from [User] where id=@ID", false, true);
             var dr = Userdata.ID == 0 ? s.dsdaten.Tables[0].NewRow() : s.dsdaten.Tables[0].Rows[0];
             Userdata.GetType().GetProperties().ToList().ForEach(f =>
             {
@@ -37,6 +38,8 @@ namespace BlazorApp.Controller
             if (Userdata.ID == 0)
                 s.dsdaten.Tables[0].Rows.Add(dr);
             s.Update_Tabeldata();
+            if (Userdata.ID == 0)
+                Userdata.ID = GetAllData().Max(u => u.ID);
         }
     }
 }

@@ -11,7 +11,8 @@ namespace BlazorApp.Controller
         public static List<View_Berufsangebot> GetByFirmaID(int ID)
         {
             var s = new dbhelper();
-            s.Get_Tabledata("Select * from View_Berufsangebot where firmaid=" + ID, false, true);
+            s.add_sp_param("FirmaID", ID.ToString());
+            s.Get_Tabledata("Select * from View_Berufsangebot where firmaid=@FirmaID", false, true);
             return s.ConvertDataTable<View_Berufsangebot>(s.dsdaten.Tables[0]).ToList();
         }
     }

@@ -25,7 +25,8 @@ namespace BlazorApp.Controller
         public static List<Zeiten> GetLastByMutierer(string Mutierer)
         {
             var s = new dbhelper();
-            s.Get_Tabledata("Select top 1 * from Zeiten where mutierer='" + Mutierer?.Replace("'", "''") + "' order by mutiert_am desc", false, true);
+            s.add_sp_param("Mutierer", Mutierer);
+            s.Get_Tabledata("Select top 1 * from Zeiten where mutierer=@Mutierer order by mutiert_am desc", false, true);
             return s.ConvertDataTable<Zeiten>(s.dsdaten.Tables[0]).ToList();
         }
 
@@ -53,7 +54,8 @@ namespace BlazorApp.Controller
         public static void PUT(Zeiten Zeitendata)
         {
             var s = new dbhelper();
-            s.Get_Tabeldata_for_Update("Select top 1 * from [Zeiten] where id=" + Zeitendata.ID, false, true);
+            s.add_sp_param("ID", Zeitendata.ID.ToString());
+            s.Get_Tabeldata_for_Update("Select top 1 * from [Zeiten] where id=@ID", false, true);
             var dr = s.dsdaten.Tables[0].Rows[0];
             Zeitendata.GetType().GetProperties().ToList().ForEach(f =>
             {

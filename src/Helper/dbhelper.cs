@@ -96,11 +96,6 @@ namespace BlazorApp.Helper
                 if (Tablename.IndexOf("@@Mandantnr@@") > 0)
                     Tablename = Tablename.Replace("@@Mandantnr@@", "");
                 command.CommandText = Tablename;
-                foreach (DataRow dr in (sp_params ?? SP_Parameters).Rows)
-                {
-                    command.Parameters.Add(dr["Paramname"].ToString(), SqlDbType.VarChar);
-                    command.Parameters[command.Parameters.Count - 1].Value = dr["Paramvalue"].ToString();
-                }
             }
             else
             {
@@ -109,6 +104,11 @@ namespace BlazorApp.Helper
             }
             if (is_SQL_String)
                 command.CommandText = Tablename;
+            foreach (DataRow dr in (sp_params ?? SP_Parameters).Rows)
+            {
+                command.Parameters.Add(dr["Paramname"].ToString(), SqlDbType.VarChar);
+                command.Parameters[command.Parameters.Count - 1].Value = dr["Paramvalue"].ToString();
+            }
             data.SelectCommand = command;
             data.Fill(dsdaten,"Daten");
             Con.Close();
@@ -120,6 +120,8 @@ namespace BlazorApp.Helper
             dsdaten.Clear();
             dsdaten.Tables.Clear();
             dadaten = new SqlDataAdapter(Tablename, connectionstring);
+            foreach (DataRow dr in SP_Parameters.Rows)
+                dadaten.SelectCommand.Parameters.Add(dr["Paramname"].ToString(), SqlDbType.VarChar).Value = dr["Paramvalue"].ToString();
             dadaten.Fill(dsdaten, Tablename);
         }
 

@@ -176,7 +176,7 @@ namespace BlazorApp.Tests
             var added = UserController.GetAllData().Single(u => u.username == name);
             Assert.Equal((1, name + "@alt.example"), (added.usertype, added.email));
 
-            cut = ctx.Render<UserList>();
+            // Edited right after the add, without a reload: the added row is changed, not copied.
             Row(cut, name).QuerySelector("input.e-checkselect").Change(true);
             Click(cut, "button.e-toolbar-item", "Edit");
             cut.Find("#email").Change(name + "@neu.example");
