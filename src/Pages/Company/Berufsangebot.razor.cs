@@ -333,7 +333,7 @@ namespace BlazorApp.Pages.Company
                 {
                     // If the required row is not found in the current view, navigate to the consequent pages in Grid. 
                     if (i >= PageCount)
-                        i = 0;
+                        break;
                     await Grid.GoToPage(i + 1);
                 }
                 else

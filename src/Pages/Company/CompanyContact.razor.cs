@@ -186,8 +186,7 @@ namespace BlazorApp.Pages.Company
 				{
 					if (i >= PageCount)
 					{
-						i = 0;
-						await Grid.GoToPage(i + 1);
+						break;
 					}
 					else
 					{

@@ -357,10 +357,10 @@ namespace BlazorApp.Pages.Shared
 
                 if (ContinuePaging == true)
                 {
-                    // After the last page, the search wraps back to page 1 and keeps going. The
-                    // loop only ends early by returning once a matching ID is found.
+                    // After the last page the row is on no page, so the search ends. The loop
+                    // only ends early by returning once a matching ID is found.
                     if (PageNo == PageCount)
-                        PageNo = 0;
+                        break;
                     await Grid22.GoToPage(PageNo + 1);
                 }
                 else

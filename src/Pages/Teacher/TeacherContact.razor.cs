@@ -120,7 +120,7 @@ namespace BlazorApp.Pages.Teacher
             if (userid == null)
             {
                 var authState = await authenticationStateTask;
-                string userId = authState.User.Claims.FirstOrDefault().Value.ToString();
+                string userId = authState.User.Claims.FirstOrDefault()?.Value.ToString();
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {
@@ -225,7 +225,7 @@ namespace BlazorApp.Pages.Teacher
                 {
                     if (i >= PageCount)
                     {
-                        i = 0;
+                        break;
                     }
                     await Grid.GoToPage(i + 1);
                 }

@@ -914,7 +914,7 @@ namespace BlazorApp.Pages.Teacher
                 }
                 if (ContinuePaging)
                 {
-                    if (i >= PageCount) i = 0;
+                    if (i >= PageCount) break;
                     await Grid.GoToPage(i + 1);
                 }
                 else

@@ -19,6 +19,7 @@ using Blazored.SessionStorage;
 
 namespace BlazorApp.Pages.Admin.Anrede
 {
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Route("/Admin/Anrede/AnredeList")]
     public class Anrede : ListBase
     {
@@ -155,7 +156,7 @@ namespace BlazorApp.Pages.Admin.Anrede
             if (userid == null  )
             {
                 var authState = await authenticationStateTask;
-                var userId = authState.User.Claims.FirstOrDefault().Value;
+                var userId = authState.User.Claims.FirstOrDefault()?.Value;
 
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
@@ -250,7 +251,7 @@ namespace BlazorApp.Pages.Admin.Anrede
 
                 if (ContinuePaging)
                 {
-                    if (i >= PageCount) { i = 0; }
+                    if (i >= PageCount) { break; }
                     await Grid.GoToPage((double)i + 1);
                 }
                 else

@@ -26,6 +26,7 @@ using System.Security.Cryptography;
 
 namespace BlazorApp.Pages.Admin.AspNetUsers
 {
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Microsoft.AspNetCore.Components.Route("/Admin/AspNetUsers/AspNetUserRolleList")]
     public class AspNetUserRolle : ListBase
     {
@@ -589,7 +590,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
             if (userid == null)
             {
                 var authState = await authenticationStateTask;
-                var userId = authState.User.Claims.FirstOrDefault().Value;
+                var userId = authState.User.Claims.FirstOrDefault()?.Value;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {

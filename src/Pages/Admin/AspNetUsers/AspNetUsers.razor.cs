@@ -30,6 +30,7 @@ using Syncfusion.Blazor.Grids.Export;
 
 namespace BlazorApp.Pages.Admin.AspNetUsers
 {
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Route("/Admin/AspNetUsers/AspNetUsersList")]
     public partial class AspNetUsers : ListBase
     {
@@ -57,7 +58,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
             if (userid == null)
             {
                 var authState = await authenticationStateTask;
-                var userId = authState.User.Claims.FirstOrDefault().Value;
+                var userId = authState.User.Claims.FirstOrDefault()?.Value;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {
@@ -131,7 +132,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
                 {
                     if (i >= PageCount)
                     {
-                        i = 0;
+                        break;
                     }
                     await Grid.GoToPage(i + 1);
                 }

@@ -19,6 +19,7 @@ using Blazored.SessionStorage;
 
 namespace BlazorApp.Pages.Admin.AspNetUsers
 {
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Route("/Admin/AspNetUsers/UserRollen")]
     public class UserRollen : ListBase
     {
@@ -153,7 +154,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
             if (userid == null  )
             {
                 var authState = await authenticationStateTask;
-                var userId = authState.User.Claims.FirstOrDefault().Value;
+                var userId = authState.User.Claims.FirstOrDefault()?.Value;
 
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 
 namespace BlazorApp.Pages.Admin.Beruf
 {
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Route("/Admin/Beruf/BerufList")]
     public class BerufListe : ListBase
     {
@@ -191,7 +192,7 @@ namespace BlazorApp.Pages.Admin.Beruf
             {
                 var authState = await authenticationStateTask;
                 // The value of the first claim is taken as the user ID.
-                var userId = authState.User.Claims.FirstOrDefault().Value;
+                var userId = authState.User.Claims.FirstOrDefault()?.Value;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {
@@ -302,9 +303,8 @@ namespace BlazorApp.Pages.Admin.Beruf
                 
                 if (ContinuePaging == true)
                 { 
-                    // After the last page, j is set to 0 so that the loop's increment makes it 1
-                    // and the search wraps back to the first page instead of leaving the loop.
-                    if (j >= PageCount) { j = 0; }
+                    // After the last page the row is on no page, so the search leaves the loop.
+                    if (j >= PageCount) { break; }
                     await Grid.GoToPage(j+1);
                     
                 }

@@ -15,6 +15,7 @@ namespace BlazorApp.Pages.Admin.Company
     /// <summary>
     /// The page is reached at this path; links elsewhere must match it exactly, including case.
     /// </summary>
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Route("/Admin/Company/Company")]
     public class Company : ListBase
     {
@@ -163,7 +164,7 @@ namespace BlazorApp.Pages.Admin.Company
                 var authState = await authenticationStateTask;
                 // This takes the value of the first claim the user has. If the user has no claims,
                 // FirstOrDefault returns null and reading .Value throws.
-                string userId = authState.User.Claims.FirstOrDefault().Value;
+                string userId = authState.User.Claims.FirstOrDefault()?.Value;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {

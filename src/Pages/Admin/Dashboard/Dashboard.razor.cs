@@ -14,6 +14,7 @@ namespace BlazorApp.Pages.Admin.Dashboard
     /// Page only injects a style block for grid icons and button sizes; the navigation manager is
     /// not used in the shown code.
     /// </summary>
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Microsoft.AspNetCore.Components.Route("/Admin/Dashboard")]
     public class Dashboard : ComponentBase
     {

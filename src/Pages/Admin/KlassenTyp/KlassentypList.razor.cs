@@ -14,6 +14,7 @@ using System.Security.Claims;
 
 namespace BlazorApp.Pages.Admin.KlassenTyp
 {
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Route("/Admin/Klassentyp/KlassentypList")]
     public class KlassentypList : ListBase
     {
@@ -290,7 +291,7 @@ namespace BlazorApp.Pages.Admin.KlassenTyp
                 {
                     if (i == PageCount)
                     {
-                        i = 0;
+                        break;
                     }
                     await Grid.GoToPage(i + 1);
                 }

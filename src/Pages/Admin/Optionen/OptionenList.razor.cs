@@ -17,6 +17,7 @@ namespace BlazorApp.Pages.Admin.Optionen
     /// List page for the options.
     /// </summary>
     /// <seealso cref="Microsoft.AspNetCore.Components.ComponentBase" />
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Route("/Admin/Optionen/OptionenList")]
     public class OptionenList : ListBase
     {
@@ -183,7 +184,7 @@ namespace BlazorApp.Pages.Admin.Optionen
             if (userid == null)
             {
                 var authState = await authenticationStateTask;
-                var userId = authState.User.Claims.FirstOrDefault().Value;
+                var userId = authState.User.Claims.FirstOrDefault()?.Value;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {
@@ -279,7 +280,7 @@ namespace BlazorApp.Pages.Admin.Optionen
                 {
                     if (!(i < PageCount))//letzte Seite im Grid
                     {
-                        i = 0;
+                        break;
                     }
                     await Grid.GoToPage(i + 1);
 

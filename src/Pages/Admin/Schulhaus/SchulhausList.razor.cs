@@ -8,6 +8,7 @@ using Syncfusion.Blazor.Grids;
 using static Syncfusion.Blazor.Grids.Action;
 
 namespace BlazorApp.Pages.Admin.Schulhaus;
+[Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
 [Route("/Admin/Schulhaus/SchulhausList")]
 public class SchulhausList : ListBase
 {
@@ -137,7 +138,7 @@ public class SchulhausList : ListBase
       
             var authState = await authenticationStateTask;
             // The cached user id is the value of the user's first claim.
-            var userId = authState.User.Claims.FirstOrDefault().Value;
+            var userId = authState.User.Claims.FirstOrDefault()?.Value;
             var user = authState.User;
 
             if (user.Identity.IsAuthenticated)
@@ -240,7 +241,7 @@ public class SchulhausList : ListBase
             {
                 if (i == PageCount)
                 {
-                    i = 0;
+                    break;
                 }
                 await Grid.GoToPage(i + 1);
             }

@@ -14,6 +14,7 @@ using Blazored.SessionStorage;
 
 namespace BlazorApp.Pages.Admin.Student
 {
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Microsoft.AspNetCore.Components.Route("/Admin/Student/Student")]
     public partial class Student
     {
@@ -510,7 +511,7 @@ namespace BlazorApp.Pages.Admin.Student
                 if (ContinuePaging)
                 {
                     //Datensatz nicht auf der Seite gefunden
-                    if (i >= PageCount) { i = 0; }
+                    if (i >= PageCount) { break; }
                     await Grid.GoToPage(i + 1);
                 }
                 else

@@ -16,6 +16,7 @@ using Blazored.SessionStorage;
 
 namespace BlazorApp.Pages.Admin.Student
 {
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Route("/Admin/Student/Student_sik")]
     public class Student_sik : ListBase
     {
@@ -732,7 +733,7 @@ namespace BlazorApp.Pages.Admin.Student
                 var authState = await authenticationStateTask;
                 // FirstOrDefault() returns null when the user has no claims, and .Value then
                 // throws.
-                var userId = authState.User.Claims.FirstOrDefault().Value;
+                var userId = authState.User.Claims.FirstOrDefault()?.Value;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {
@@ -1053,11 +1054,8 @@ namespace BlazorApp.Pages.Admin.Student
                 {
                     if (i >= PageCount)
                     {
-                        // Setting i to 0 makes the next call go to page 1 and resets the loop
-                        // counter. The search then wraps around and keeps paging until a row with
-                        // ID equal to Value turns up. If no such row exists, this loop does not
-                        // end.
-                        i = 0;
+                        // The last page is searched: the row is on no page, so the search ends.
+                        break;
                     }
                     await Grid.GoToPage(i + 1);
 

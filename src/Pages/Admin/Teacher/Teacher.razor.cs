@@ -25,6 +25,7 @@ namespace BlazorApp.Pages.Admin.Teacher
     using System.Security.Principal;
     using System.Security.Claims;
 
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Route("/Admin/Teacher/Teacher")]
     public class Teacher : ListBase
     {
@@ -264,7 +265,7 @@ namespace BlazorApp.Pages.Admin.Teacher
                 var authState = await authenticationStateTask;
                 // The value of the first claim is taken as the user id. Both branches below store
                 // it under "UserID" whether or not the user is authenticated.
-                var userId = authState.User.Claims.FirstOrDefault().Value;
+                var userId = authState.User.Claims.FirstOrDefault()?.Value;
 
 
 

@@ -29,6 +29,7 @@ namespace BlazorApp.Pages.Admin.Zeiten
     using BWPMModels;
 
 
+    [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Route("/Admin/Zeiten/ZeitenList")]
     public class Zeitenlist : ListBase
     {
@@ -195,7 +196,7 @@ namespace BlazorApp.Pages.Admin.Zeiten
             if (userid == null)
             {
                 var authState = await authenticationStateTask;
-                var userId = authState.User.Claims.FirstOrDefault().Value;
+                var userId = authState.User.Claims.FirstOrDefault()?.Value;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {
@@ -307,10 +308,9 @@ namespace BlazorApp.Pages.Admin.Zeiten
                 }
                 if (ContinuePaging == true)
                 {
-                    // After the last page, i is reset to 0 so the next GoToPage goes back to page
-                    // 1. The loop increment then continues the search from there.
+                    // After the last page the row is on no page, so the search ends.
                     if (i >= PageCount)
-                        i = 0;
+                        break;
                     await Grid.GoToPage(i + 1);
                 }
                 else
