@@ -122,6 +122,24 @@ namespace BlazorApp.Tests
             cut.WaitForAssertion(() => Assert.Contains(after, cut.Find("tr.rz-state-highlight").TextContent));
         }
 
+        // No claim gives no user ID: the page still opens, and an edit is still saved.
+        [Theory]
+        [MemberData(nameof(Pages))]
+        public void A_visitor_with_no_claims_opens_the_page_and_saves_an_edit(string name)
+        {
+            var (page, field, table, insert) = Screen(name);
+            var (before, after) = (Unique(name), Unique(name));
+            var id = insert(before);
+            using var ctx = new PageTestContext();
+            var cut = Open(ctx, page);
+
+            Row(cut, before).QuerySelector("td:nth-child(2)").Click();
+            Toolbar(cut, "Edit");
+            SaveDialog(cut, field, after);
+
+            Assert.Equal(after, Text(table().Single(r => (int)((dynamic)r).ID == id), field));
+        }
+
         // On a later page too: the numbers go on from the pages before.
         [Fact]
         public void Dropping_a_time_on_another_renumbers_the_order()

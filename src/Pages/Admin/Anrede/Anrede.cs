@@ -157,6 +157,7 @@ namespace BlazorApp.Pages.Admin.Anrede
             {
                 var authState = await authenticationStateTask;
                 var userId = authState.User.Claims.FirstOrDefault()?.Value;
+                userid = userId;
 
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
@@ -192,7 +193,7 @@ namespace BlazorApp.Pages.Admin.Anrede
                 }
                 else
                 {
-                    Args.Data.mutierer = userid.ToString();
+                    Args.Data.mutierer = userid;
                     Args.Data.mutiert_am = System.DateTime.Now;
                     AnredeController.PUT(Args.Data);
 

@@ -193,6 +193,7 @@ namespace BlazorApp.Pages.Admin.Beruf
                 var authState = await authenticationStateTask;
                 // The value of the first claim is taken as the user ID.
                 var userId = authState.User.Claims.FirstOrDefault()?.Value;
+                userid = userId;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {
@@ -226,7 +227,7 @@ namespace BlazorApp.Pages.Admin.Beruf
                 }
                 else 
                 {
-                    Args.Data.mutierer = userid.ToString();
+                    Args.Data.mutierer = userid;
                     Args.Data.mutiert_am = DateTime.Now;
                     BerufController.PUT(Args.Data);
                 }

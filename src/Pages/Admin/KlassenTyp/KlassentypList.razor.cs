@@ -222,7 +222,7 @@ namespace BlazorApp.Pages.Admin.KlassenTyp
                 else
                 {
                     //der Datensatz bleibt natürlich an seiner Stelle.
-                    Args.Data.mutierer = userid.ToString();
+                    Args.Data.mutierer = userid;
                     Args.Data.mutiert_am = DateTime.Now;
                     KlassentypController.PUT(Args.Data);
                 }
@@ -266,9 +266,8 @@ namespace BlazorApp.Pages.Admin.KlassenTyp
             //Zur ersten Seite springen, damit die Suche einheitlich beginnt.
             await Grid.GoToPage(1);
 
-            // Walks the grid one page at a time from page 1. After the last page, i is reset so
-            // the next GoToPage returns to page 1, and the loop only leaves through the return
-            // once the row is found.
+            // Walks the grid one page at a time from page 1, and leaves after the last page when
+            // the row is on none of them.
             for (int i = 1; i <= PageCount; i++)
             {
                 List<Klassentyp> Rows = await Grid.GetCurrentViewRecords();

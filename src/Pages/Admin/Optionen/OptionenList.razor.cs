@@ -185,6 +185,7 @@ namespace BlazorApp.Pages.Admin.Optionen
             {
                 var authState = await authenticationStateTask;
                 var userId = authState.User.Claims.FirstOrDefault()?.Value;
+                userid = userId;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {
@@ -218,7 +219,7 @@ namespace BlazorApp.Pages.Admin.Optionen
                 }
                 else
                 {
-                    Args.Data.mutierer = userid.ToString();
+                    Args.Data.mutierer = userid;
                     Args.Data.mutiert_am = DateTime.Now;
 
                     BlazorApp.Controller.OptionenController.PUT(Args.Data);

@@ -139,6 +139,7 @@ public class SchulhausList : ListBase
             var authState = await authenticationStateTask;
             // The cached user id is the value of the user's first claim.
             var userId = authState.User.Claims.FirstOrDefault()?.Value;
+            userid = userId;
             var user = authState.User;
 
             if (user.Identity.IsAuthenticated)
@@ -172,7 +173,7 @@ public class SchulhausList : ListBase
             else
             {
                 // Edits only refresh the change stamp; erstellt_am keeps its stored value.
-                Args.Data.mutierer = userid.ToString();
+                Args.Data.mutierer = userid;
                 Args.Data.mutiert_am = DateTime.Now;
                 SchulhausController.PUT(Args.Data);
             }
@@ -215,8 +216,7 @@ public class SchulhausList : ListBase
 
         Grid.Refresh();
         await Grid.GoToPage(1);
-        // On reaching the last page without a match, i is reset so paging wraps to page 1. The
-        // loop therefore returns only once a row whose ID equals Value is on the current page.
+        // On reaching the last page without a match, the search leaves the loop.
         for (int i = 1; i <= PageCount; i++)
         {
 

@@ -197,6 +197,7 @@ namespace BlazorApp.Pages.Admin.Zeiten
             {
                 var authState = await authenticationStateTask;
                 var userId = authState.User.Claims.FirstOrDefault()?.Value;
+                userid = userId;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {
@@ -231,7 +232,7 @@ namespace BlazorApp.Pages.Admin.Zeiten
                 }
                 else
                 {
-                    Args.Data.mutierer = userid.ToString();
+                    Args.Data.mutierer = userid;
                     Args.Data.mutiert_am = DateTime.Now;
                     ZeitenController.PUT(Args.Data);
                 }
