@@ -18,9 +18,9 @@ namespace BlazorApp.Tests
     {
         private const string Password = "Geheim1!x";
 
-        private static PageTestContext AdminContext()
+        private static PageTestContext AdminContext(string role = "Administrators")
         {
-            var ctx = new PageTestContext("Administrators");
+            var ctx = new PageTestContext(role);
             ctx.Services.AddDbContext<BlazorAppContext>(o => o.UseSqlite(TestDatabase.ConnectionString));
             ctx.Services.AddIdentityCore<IdentityUser>().AddRoles<IdentityRole>().AddEntityFrameworkStores<BlazorAppContext>();
             return ctx;
@@ -79,6 +79,10 @@ namespace BlazorApp.Tests
             Row(cut, user.Email).QuerySelector("td").Click();
             Click(cut, "button.e-toolbar-item", "Passwort ändern");
             Assert.Contains(user.Email, cut.Find(".e-dlg-header").TextContent);
+            Click(cut, ".e-dialog .e-footer-content button", "OK");
+            Assert.Contains("Passwort fehlt.", cut.Find(".e-dialog").TextContent);
+            Assert.True(await SignsIn(ctx, user.Email, Password));
+
             cut.Find("#password").Change("Neu-Passw0rt");
             cut.Find("#password1").Change("Anders-Passw0rt");
             Click(cut, ".e-dialog .e-footer-content button", "OK");
@@ -159,6 +163,42 @@ namespace BlazorApp.Tests
 
             Assert.Contains(user.Email, cut.Find("#GridUser").TextContent);
             Assert.Equal(new[] { "Administrators", "Firma", "Lehrer" }, cut.FindAll("#GridRolle tr.rz-data-row").Select(r => r.TextContent.Trim()));
+        }
+
+        // Neither the password hashes of the sign-in users nor the passwords of the older user table are shown.
+        [Theory]
+        [InlineData(typeof(AspNetUsers))]
+        [InlineData(typeof(AspNetUserRolle))]
+        [InlineData(typeof(UserList))]
+        public async Task No_user_list_shows_passwords(Type page)
+        {
+            using var ctx = AdminContext();
+            await NewUser(ctx, "Firma");
+            UserController.savedata(new BWPMModels.User { username = "klartext", passwort = "Klartext-Passw0rt" });
+            var cut = ctx.Render(b => { b.OpenComponent(0, page); b.CloseComponent(); });
+
+            Assert.NotEmpty(cut.FindAll("tr.rz-data-row"));
+            var secrets = AspNetUsersController.GetAllData().Select(u => u.PasswordHash).Append("Klartext-Passw0rt");
+            Assert.DoesNotContain(secrets, secret => secret != null && cut.Markup.Contains(secret));
+        }
+
+        // A visitor without a stored user id and without claims.
+        [Theory]
+        [InlineData(typeof(AspNetUsers))]
+        [InlineData(typeof(AspNetUserRolle))]
+        [InlineData(typeof(UserRollen))]
+        public void The_user_pages_render_for_a_visitor_without_claims(Type page)
+        {
+            using var ctx = AdminContext(null);
+            var cut = ctx.Render(b => { b.OpenComponent(0, page); b.CloseComponent(); });
+            cut.WaitForAssertion(() => Assert.True(ctx.SessionStorage.Items.ContainsKey("UserID")));
+        }
+
+        [Fact]
+        public void UserList_shows_no_grid_to_a_company()
+        {
+            using var ctx = AdminContext("Firma");
+            Assert.Empty(ctx.Render<UserList>().FindAll(".e-grid"));
         }
 
         [Fact]

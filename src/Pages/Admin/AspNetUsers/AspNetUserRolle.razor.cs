@@ -157,7 +157,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
                     columns.AddAttribute(72, "HeaderText", "Passwordhash");
                     columns.AddAttribute(73, "Width", "100");
                     columns.AddAttribute(74, "AllowEditing", false);
-                    columns.AddAttribute(75, "Visible", true);
+                    columns.AddAttribute(75, "Visible", false);
                     columns.CloseComponent();
 
                     columns.OpenComponent<GridColumn>(76);
@@ -424,6 +424,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
         private void OnOverlayclick(MouseEventArgs arg)
         {
             IsVisible = false;
+            NewUserIsVisible = false;
         }
         private void ShowDialog(int dialognr)
         {
@@ -449,6 +450,10 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
             if (newpassword != newpassword1)
             {
                 ErrorMsg = "Passworte stimmen nicht überein.";
+            }
+            else if (newpassword.Trim() == "")
+            {
+                ErrorMsg = "Passwort fehlt.";
             }
             else
             {

@@ -184,7 +184,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
                 }
                 else
                 {
-                    AspNetRolesController.POST( Args.Data);
+                    AspNetRolesController.PUT( Args.Data);
 
                 }
              

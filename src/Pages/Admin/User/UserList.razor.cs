@@ -48,6 +48,7 @@ namespace BlazorApp.Pages.Admin.User
             builder.CloseComponent();
             builder.AddMarkupContent(7, "\r\n");
             builder.OpenComponent<AuthorizeView>(8);
+            builder.AddAttribute(9, "Roles", "Administrators");
             builder.AddAttribute(9, "Authorized", new RenderFragment<AuthenticationState>(context => contentBuilder =>
             {
                 contentBuilder.OpenElement(10, "div");
@@ -125,7 +126,7 @@ namespace BlazorApp.Pages.Admin.User
                         columnBuilder.OpenComponent<GridColumn>(72);
                         columnBuilder.AddAttribute(73, "Field", "passwort");
                         columnBuilder.AddAttribute(74, "HeaderText", "Passwort");
-                        columnBuilder.AddAttribute(75, "Visible", true);
+                        columnBuilder.AddAttribute(75, "Visible", false);
                         columnBuilder.AddAttribute(76, "Width", "60");
                         columnBuilder.CloseComponent();
                         columnBuilder.AddMarkupContent(77, "\r\n                                ");
@@ -172,7 +173,7 @@ namespace BlazorApp.Pages.Admin.User
             usertypes.Add(new usertypedata { usertype = 1, Typ = "User" });
 
         }
-        private void OnBeginHandler(ActionEventArgs<BWPMModels.User> Args)
+        private async Task OnBeginHandler(ActionEventArgs<BWPMModels.User> Args)
         {
 
             switch (Args.RequestType)
@@ -187,12 +188,12 @@ namespace BlazorApp.Pages.Admin.User
                         else
                         {
                             var originaluser = "";
-                            originaluser = sessionStorage.GetItemAsync<string>("UserID").ToString();
+                            originaluser = await sessionStorage.GetItemAsync<string>("UserID");
                             Args.Data.mutiert_am = DateTime.Now;
                             UserController.savedata(Args.Data);
                             if (originaluser == null)
                             {
-                                sessionStorage.SetItemAsync("UserID", "demo_user");
+                                await sessionStorage.SetItemAsync("UserID", "demo_user");
                             }
                         }
                         break;
