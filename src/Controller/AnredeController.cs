@@ -64,8 +64,8 @@ namespace BlazorApp.Controller
             });
             s.dsdaten.Tables[0].Rows.Add(dr);
             s.Update_Tabeldata();
-            List<Anrede> retdata = GetLastByMutierer(Anrededata.mutierer);
-            return retdata.First().ID;
+            List<Anrede> retdata = GetAllData();
+            return retdata.Max(x => x.ID);
         }
 
         public static void PUT(Anrede Anrededata)

@@ -81,8 +81,8 @@ namespace BlazorApp.Controller
             });
             h.dsdaten.Tables[0].Rows.Add(dr);
             h.Update_Tabeldata();
-            List<Ansprechpartner> result = GetLastByMutierer(Ansprechpartnerdata.mutierer);
-            return result.First().ID;
+            List<Ansprechpartner> result = GetAllData();
+            return result.Max(x => x.ID);
         }
         public static void PUT(Ansprechpartner Ansprechpartnerdata)
         {

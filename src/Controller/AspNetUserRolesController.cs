@@ -62,10 +62,13 @@ namespace BlazorApp.Controller
             h.dsdaten.Tables[0].Rows.Add(dr);
             h.Update_Tabeldata();
         }
-        public static void PUT(AspNetUserRoles AspNetUserRolesdata)
+        // PreviousRoleId names the assignment of the user that gets the new role; without it, the user's first one does.
+        public static void PUT(AspNetUserRoles AspNetUserRolesdata, string PreviousRoleId = null)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabeldata_for_Update("Select top 1 * from [AspNetUserRoles] where userid='" + AspNetUserRolesdata.UserId.ToString().Replace("'", "''") + "'");
+            h.add_sp_param("UserId", AspNetUserRolesdata.UserId);
+            h.add_sp_param("RoleId", PreviousRoleId);
+            h.Get_Tabeldata_for_Update("Select top 1 * from [AspNetUserRoles] where userid=@UserId and (@RoleId='' or roleid=@RoleId)");
             DataRow dr = h.dsdaten.Tables[0].Rows[0];
             AspNetUserRolesdata.GetType().GetProperties().ToList().ForEach(f =>
             {
@@ -87,7 +90,9 @@ namespace BlazorApp.Controller
         public static void DELETE(AspNetUserRoles AspNetUserRolesdata)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabeldata_for_Update("delete from [AspNetUserRoles] where userid='" + AspNetUserRolesdata.UserId.ToString().Replace("'", "''") + "'");
+            h.add_sp_param("UserId", AspNetUserRolesdata.UserId);
+            h.add_sp_param("RoleId", AspNetUserRolesdata.RoleId);
+            h.Get_Tabeldata_for_Update("delete from [AspNetUserRoles] where userid=@UserId and roleid=@RoleId");
         }
 
     }

@@ -20,7 +20,8 @@ namespace BlazorApp.Controller
         public static List<AspNetUserRolle> GetByID(int ID)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from AspNetUserRolle where id=" + ID.ToString(), false, true);
+            h.add_sp_param("ID", ID.ToString());
+            h.Get_Tabledata("Select * from AspNetUserRolle where id=@ID", false, true);
             return h.ConvertDataTable<AspNetUserRolle>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUserRolle> GetLast()
@@ -66,7 +67,8 @@ namespace BlazorApp.Controller
         public static void PUT(AspNetUserRolle AspNetUserRolledata)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabeldata_for_Update("Select top 1 * from [AspNetUserRolle] where id=" + AspNetUserRolledata.Id.ToString());
+            h.add_sp_param("ID", AspNetUserRolledata.Id);
+            h.Get_Tabeldata_for_Update("Select top 1 * from [AspNetUserRolle] where id=@ID");
             DataRow dr = h.dsdaten.Tables[0].Rows[0];
             AspNetUserRolledata.GetType().GetProperties().ToList().ForEach(f =>
             {
@@ -100,7 +102,8 @@ namespace BlazorApp.Controller
         public static void DELETE(AspNetUserRolle AspNetUserRolledata)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabeldata_for_Update("delete from [AspNetUserRolle] where id=" + AspNetUserRolledata.Id.ToString());
+            h.add_sp_param("ID", AspNetUserRolledata.Id);
+            h.Get_Tabeldata_for_Update("delete from [AspNetUserRolle] where id=@ID");
         }
 
     }

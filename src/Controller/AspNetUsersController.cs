@@ -20,7 +20,8 @@ namespace BlazorApp.Controller
         public static List<AspNetUsers> GetByID(int ID)
         {
             dbhelper h = new dbhelper();
-            h.Get_Tabledata("Select * from AspNetUsers where id=" + ID.ToString(), false, true);
+            h.add_sp_param("ID", ID.ToString());
+            h.Get_Tabledata("Select * from AspNetUsers where id=@ID", false, true);
             return h.ConvertDataTable<AspNetUsers>(h.dsdaten.Tables[0]).ToList();
         }
         public static List<AspNetUsers> GetByUserName(string UserName)

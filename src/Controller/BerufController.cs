@@ -67,8 +67,8 @@ namespace BlazorApp.Controller
             });
             h.dsdaten.Tables[0].Rows.Add(dr);
             h.Update_Tabeldata();
-            List<Beruf> result = GetLastByMutierer(Berufdata.mutierer);
-            return result.First().ID;
+            List<Beruf> result = GetAllData();
+            return result.Max(x => x.ID);
         }
         public static void PUT(Beruf Berufdata)
         {

@@ -115,9 +115,9 @@ namespace BlazorApp.Controller
 
             HH.Update_Tabeldata();
 
-            var result=GetLastByMutierer(Firmaberufdata.mutierer);
+            var result=GetAllData();
 
-            res = result.First().ID;
+            res = result.Max(x => x.ID);
 
             return res;
         }

@@ -114,9 +114,9 @@ namespace BlazorApp.Controller
 
             HH.Update_Tabeldata();
 
-            var result=GetLastByMutierer(Klassedata.mutierer);
+            var result=GetAllData();
 
-            res = result.First().ID;
+            res = result.Max(x => x.ID);
 
             return res;
         }

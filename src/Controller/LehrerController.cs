@@ -143,7 +143,7 @@ namespace BlazorApp.Controller
 		/// <summary>
 		/// Methode zur Annahme der POST Anfrage
 		/// <param name="Lehrerdata">Lehrer: Data in Lehrer Format</param>
-		/// <returns>int: ID des zuletzt vom Mutierer geänderten Datensatzes</returns>
+		/// <returns>int: ID des neuen Datensatzes</returns>
 		/// </summary>
 		public static int POST(Lehrer Lehrerdata)
 		{
@@ -169,8 +169,8 @@ namespace BlazorApp.Controller
 			// Änderungen der dsdaten zur Datenbank überweisen
 			dbh.Update_Tabeldata();
 			// Den letzten Id abfragen
-			List<Lehrer> itemsLast = GetLastByMutierer(Lehrerdata.mutierer);
-			return itemsLast.First().ID;
+			List<Lehrer> itemsLast = GetAllData();
+			return itemsLast.Max(x => x.ID);
 		}
 		/// <summary>
 		/// Methode zur Annahme der PUT Anfrage

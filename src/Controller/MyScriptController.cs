@@ -11,7 +11,7 @@ namespace BlazorApp.Controller
         {
             Helper.HttpClientHelper CH = new Helper.HttpClientHelper();
 
-            CH.CallService("Optionen", "", "GET", null);
+            CH.CallService("MyScript", "", "GET", null);
 
             return JsonConvert.DeserializeObject<List<BWPMModels.MyScriptGenerator>>(CH.Results.daten);
 

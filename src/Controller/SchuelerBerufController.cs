@@ -161,7 +161,7 @@ namespace BlazorApp.Controller
 		/// <summary>
 		/// Methode zur Annahme der POST Anfrage
 		/// <param name="SchuelerBerufdata">SchuelerBeruf: Data in SchuelerBeruf Format</param>
-		/// <returns>int: ID des zuletzt vom Mutierer geänderten Datensatzes</returns>
+		/// <returns>int: ID des neuen Datensatzes</returns>
 		/// </summary>
 		public static int POST(SchuelerBeruf SchuelerBerufdata)
 		{
@@ -187,8 +187,8 @@ namespace BlazorApp.Controller
 			// Änderungen der dsdaten zur Datenbank überweisen
 			dbh.Update_Tabeldata();
 			// Den letzten Id abfragen
-			List<SchuelerBeruf> itemsLast = GetLastByMutierer(SchuelerBerufdata.mutierer);
-			return itemsLast.First().ID;
+			List<SchuelerBeruf> itemsLast = GetAllData();
+			return itemsLast.Max(x => x.ID);
 		}
 		/// <summary>
 		/// Methode zur Annahme der PUT Anfrage

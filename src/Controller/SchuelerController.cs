@@ -118,7 +118,7 @@ namespace BlazorApp.Controller
 		/// <summary>
 		/// Methode zur Annahme der POST Anfrage
 		/// <param name="Schuelerdata">Schueler: Data in Schueler Format</param>
-		/// <returns>int: ID des zuletzt vom Mutierer geänderten Datensatzes</returns>
+		/// <returns>int: ID des neuen Datensatzes</returns>
 		/// </summary>
 		public static int POST(Schueler Schuelerdata)
 		{
@@ -144,8 +144,8 @@ namespace BlazorApp.Controller
 			// Änderungen der dsdaten zur Datenbank überweisen
 			dbh.Update_Tabeldata();
 			// Den letzten Id abfragen
-			List<Schueler> itemsLast = GetLastByMutierer(Schuelerdata.mutierer);
-			return itemsLast.First().ID;
+			List<Schueler> itemsLast = GetAllData();
+			return itemsLast.Max(x => x.ID);
 		}
 		/// <summary>
 		/// Methode zur Annahme der PUT Anfrage

@@ -93,7 +93,7 @@ namespace BlazorApp.Controller
 		/// <summary>
 		/// Methode zur Annahme der POST Anfrage
 		/// <param name="Schulhausdata">Schulhaus: Data in Schulhaus Format</param>
-		/// <returns>int: ID des zuletzt vom Mutierer geänderten Datensatzes</returns>
+		/// <returns>int: ID des neuen Datensatzes</returns>
 		/// </summary>
 		public static int POST(Schulhaus Schulhausdata)
 		{
@@ -119,8 +119,8 @@ namespace BlazorApp.Controller
 			// Änderungen der dsdaten zur Datenbank überweisen
 			dbh.Update_Tabeldata();
 			// Den letzten Id abfragen
-			List<Schulhaus> itemsLast = GetLastByMutierer(Schulhausdata.mutierer);
-			return itemsLast.First().ID;
+			List<Schulhaus> itemsLast = GetAllData();
+			return itemsLast.Max(x => x.ID);
 		}
 		/// <summary>
 		/// Methode zur Annahme der PUT Anfrage

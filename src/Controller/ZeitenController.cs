@@ -48,7 +48,7 @@ namespace BlazorApp.Controller
             });
             s.dsdaten.Tables[0].Rows.Add(dr);
             s.Update_Tabeldata();
-            return GetLastByMutierer(Zeitendata.mutierer).First().ID;
+            return GetAllData().Max(x => x.ID);
         }
 
         public static void PUT(Zeiten Zeitendata)

@@ -90,11 +90,9 @@ namespace BlazorApp.Controller
             });
             db.dsdaten.Tables[0].Rows.Add(dr);
             db.Update_Tabeldata();
-            // The new ID is read back as the latest row by this mutierer ordered by mutiert_am, so
-            // two inserts by the same mutierer at once could return the other row's ID; First
-            // throws if nothing is found.
-            List<BWPMModels.Zuteilung> fa = GetLastByMutierer(Zuteilungdata.mutierer);
-            return fa.First().ID;
+            // The new ID is read back as the highest ID of the table, which the row just added holds.
+            List<BWPMModels.Zuteilung> fa = GetAllData();
+            return fa.Max(x => x.ID);
         }
         public static void PUT(BWPMModels.Zuteilung Zuteilungdata)
         {

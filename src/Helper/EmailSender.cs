@@ -22,16 +22,15 @@ namespace BlazorApp.Helper
             this.password = password;
         }
 
-        public Task SendEmailAsync(string email, string subject, string htmlMessage)
+        public async Task SendEmailAsync(string email, string subject, string htmlMessage)
         {
-            var client = new SmtpClient(host, port)
+            using var client = new SmtpClient(host, port)
             {
                 Credentials = new NetworkCredential(userName, password),
                 EnableSsl = enableSSL
             };
-            return client.SendMailAsync(
-                new MailMessage(userName, email, subject, htmlMessage) { IsBodyHtml = true }
-            );
+            using var message = new MailMessage(userName, email, subject, htmlMessage) { IsBodyHtml = true };
+            await client.SendMailAsync(message);
         }
     }
 }

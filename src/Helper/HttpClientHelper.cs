@@ -29,7 +29,7 @@ namespace BlazorApp.Helper
 
         public void CallService(string api,string key, string fnkt, object daten)
         {
-            System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
+            using System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
             client.BaseAddress = new Uri(uri);
             client.DefaultRequestHeaders.Add("ApiKey", apikey);
             HttpResponseMessage response;
@@ -43,12 +43,16 @@ namespace BlazorApp.Helper
                     Task<HttpResponseMessage> responseTaskG = client.GetAsync(api);
                     responseTaskG.Wait();
                     response = responseTaskG.Result;
-                    this.Results.resultstatus = responseTaskG.IsCompletedSuccessfully;
+                    this.Results.resultstatus = response.IsSuccessStatusCode;
                     if (response.IsSuccessStatusCode)
                     {
                         var readTask = response.Content.ReadAsStringAsync();
                         readTask.Wait();
                         this.Results.daten = readTask.Result;
+                    }
+                    else
+                    {
+                        this.Results.daten = null;
                     }
                     return;
                 case "PUT":

@@ -21,7 +21,7 @@ namespace BlazorApp.Helper
         {
             var builder = new ConfigurationBuilder()
             .SetBasePath(Directory.GetCurrentDirectory())
-            .AddJsonFile("appsettings.json", true, true);
+            .AddJsonFile("appsettings.json", true, false);
 
             return builder.Build();
         }

@@ -12,12 +12,13 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Web;
 
 namespace BlazorApp.Helper
 {
     public class dbhelper
     {
-        private static DataTable SP_Parameters = new DataTable();
+        private DataTable SP_Parameters = new DataTable();
         private String connectionstring;
         //Update to Database
         private SqlDataAdapter dadaten;
@@ -110,8 +111,15 @@ namespace BlazorApp.Helper
                 command.Parameters[command.Parameters.Count - 1].Value = dr["Paramvalue"].ToString();
             }
             data.SelectCommand = command;
-            data.Fill(dsdaten,"Daten");
-            Con.Close();
+            dsdaten.Tables.Clear();
+            try
+            {
+                data.Fill(dsdaten,"Daten");
+            }
+            finally
+            {
+                Con.Close();
+            }
             return dsdaten.Tables[0];
         }
 
@@ -133,8 +141,14 @@ namespace BlazorApp.Helper
             SqlCommand command = new SqlCommand();
             command.Connection = Con;
             command.CommandText = SQL;
-            command.ExecuteNonQuery();
-            Con.Close();
+            try
+            {
+                command.ExecuteNonQuery();
+            }
+            finally
+            {
+                Con.Close();
+            }
         }
 
         public void Update_Tabeldata()
@@ -269,11 +283,11 @@ namespace BlazorApp.Helper
                     {
                         if (j < table.Columns.Count - 1)
                         {
-                            JSONString.Append("\"" + table.Columns[j].ColumnName.ToString() + "\":" + "\"" + table.Rows[i][j].ToString() + "\",");
+                            JSONString.Append("\"" + table.Columns[j].ColumnName.ToString() + "\":" + "\"" + HttpUtility.JavaScriptStringEncode(table.Rows[i][j].ToString()) + "\",");
                         }
                         else if (j == table.Columns.Count - 1)
                         {
-                            JSONString.Append("\"" + table.Columns[j].ColumnName.ToString() + "\":" + "\"" + table.Rows[i][j].ToString() + "\"");
+                            JSONString.Append("\"" + table.Columns[j].ColumnName.ToString() + "\":" + "\"" + HttpUtility.JavaScriptStringEncode(table.Rows[i][j].ToString()) + "\"");
                         }
                     }
                     if (i == table.Rows.Count - 1)
@@ -302,7 +316,7 @@ namespace BlazorApp.Helper
                 retval = retval + "{";
                 foreach (DataColumn column in table.Columns)
                 {
-                    string fld = dr.Field<string>(column.ColumnName);
+                    string fld = dr[column.ColumnName].ToString();
                     retval = retval + column.ColumnName + ":" + fld;
                     if (column.Ordinal != numcolumns - 1)
                     {

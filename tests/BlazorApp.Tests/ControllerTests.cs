@@ -58,6 +58,27 @@ namespace BlazorApp.Tests
         }
 
         [Fact]
+        public void Post_returns_the_new_id_when_the_times_tie_or_no_editor_is_named()
+        {
+            var first = AnredeController.POST(new Anrede { bezeichnung = "Gleich A", aktiv = true, mutierer = "gleich" });
+            var second = AnredeController.POST(new Anrede { bezeichnung = "Gleich B", aktiv = true, mutierer = "gleich" });
+            var ohne = BerufController.POST(new Beruf { bezeichnung = "Ohne Mutierer", aktiv = true, mutiert_am = When });
+
+            Assert.Equal(new[] { "Gleich A", "Gleich B" }, new[] { first, second }.Select(id => AnredeController.GetByID(id).Single().bezeichnung));
+            Assert.Equal("Ohne Mutierer", BerufController.GetByID(ohne).Single().bezeichnung);
+        }
+
+        [Fact]
+        public void A_request_in_between_leaves_the_parameters_of_another_dbhelper_alone()
+        {
+            var first = new dbhelper();
+            first.add_sp_param("ID", "4");
+            LehrerKlassenuebersichtController.GetByLehrerID(1);
+            first.Get_Tabledata("Select inhalt from Optionen where id=@ID", false, true);
+            Assert.Equal("3", first.dsdaten.Tables[0].Rows.Cast<System.Data.DataRow>().Single()[0]);
+        }
+
+        [Fact]
         public void Times_are_listed_in_order_and_only_active_ones_are_offered()
         {
             var herbst = ZeitenController.POST(new Zeiten { bezeichnung = "Herbst", reihenfolge = 2, oeffentlich = true, aktiv = true, mutiert_am = DateTime.Now, mutierer = "zeiten" });
@@ -189,6 +210,21 @@ namespace BlazorApp.Tests
             AspNetUsersController.PUT(AspNetUsersController.GetByEMail("neu@schule.ch").Single());
             var rolle = AspNetUserRolleController.GetAllData().Single(u => u.Id == user.Id);
             Assert.Equal(("hash", true, "2"), (rolle.PasswordHash, rolle.EmailConfirmed, rolle.RoleId));
+        }
+
+        [Fact]
+        public void A_user_with_two_roles_changes_and_loses_only_the_named_one()
+        {
+            var user = new AspNetUsers { Id = Guid.NewGuid().ToString(), UserName = "zwei@schule.ch", Email = "zwei@schule.ch", SecurityStamp = "s" };
+            AspNetUsersController.POST(user);
+            AspNetUserRolesController.POST(new AspNetUserRoles { UserId = user.Id, RoleId = "1" });
+            AspNetUserRolesController.POST(new AspNetUserRoles { UserId = user.Id, RoleId = "3" });
+            string Roles() => string.Join(",", AspNetUserRolesController.GetAllData().Where(r => r.UserId == user.Id).Select(r => r.RoleId).OrderBy(r => r));
+
+            AspNetUserRolesController.PUT(new AspNetUserRoles { UserId = user.Id, RoleId = "2" }, "3");
+            Assert.Equal("1,2", Roles());
+            AspNetUserRolesController.DELETE(new AspNetUserRoles { UserId = user.Id, RoleId = "1" });
+            Assert.Equal("2", Roles());
         }
 
         [Fact]
