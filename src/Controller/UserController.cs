@@ -41,5 +41,12 @@ namespace BlazorApp.Controller
             if (Userdata.ID == 0)
                 Userdata.ID = GetAllData().Max(u => u.ID);
         }
+
+        public static void DELETE(User Userdata)
+        {
+            var s = new dbhelper();
+            s.add_sp_param("ID", Userdata.ID.ToString());
+            s.Get_Tabeldata_for_Update("delete from [User] where id=@ID", false, true);
+        }
     }
 }

@@ -225,6 +225,11 @@ namespace BlazorApp.Tests
             var edited = UserController.GetAllData().Single(u => u.username == name);
             Assert.Equal((added.ID, name + "@neu.example"), (edited.ID, edited.email));
             Assert.Contains(name + "@neu.example", Row(cut, name).TextContent);
+
+            // Ticked again, as the grid keeps the row object from before the edit selected.
+            Row(cut, name).QuerySelector("input.e-checkselect").Change(true);
+            Click(cut, "button.e-toolbar-item", "Delete");
+            Assert.DoesNotContain(UserController.GetAllData(), u => u.username == name);
         }
     }
 }

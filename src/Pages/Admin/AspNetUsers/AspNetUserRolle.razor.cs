@@ -624,7 +624,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
                     rolle.RoleId = Args.Data.RoleId;
                     rolle.UserId = Args.Data.Id;
 
-                    BlazorApp.Controller.AspNetUserRolesController.PUT(rolle);
+                    BlazorApp.Controller.AspNetUserRolesController.PUT(rolle, GridData.First(u => u.Id == Args.Data.Id).RoleId);
 
                 }
             }

@@ -198,6 +198,9 @@ namespace BlazorApp.Pages.Admin.User
                         }
                         break;
                     }
+                case Syncfusion.Blazor.Grids.Action.Delete:
+                    UserController.DELETE(Args.Data);
+                    break;
                 default: break;
             }
 
