@@ -266,5 +266,22 @@ namespace BlazorApp.Tests
             Click(dashboard, "#btnclist", _ => true);
             Assert.Equal("/Admin/Company/Company", Uri(ctx));
         }
+
+        [Fact]
+        public void The_admin_list_mails_a_company_and_deletes_it_by_marking_it_inactive()
+        {
+            using var ctx = new PageTestContext("Administrators", "admin-company");
+            var firma = NewCompany(Unique("deleted"));
+            var cut = Open<CompanyList>(ctx);
+            cut.WaitForState(() => cut.FindAll("tr.rz-data-row").Count > 0);
+            while (!cut.FindAll("tr.rz-data-row").Any(r => r.TextContent.Contains(firma.nameZ1)))
+                cut.Find(".rz-paginator-next").Click();
+
+            Click(cut, "button[title='EMail']", b => b.Closest("tr").TextContent.Contains(firma.nameZ1));
+            Assert.Equal("mailto:info@firma.example", ctx.Services.GetRequiredService<Bunit.TestDoubles.BunitNavigationManager>().History.First().Uri);
+            Click(cut, "button[title='Löschen']", b => b.Closest("tr").TextContent.Contains(firma.nameZ1));
+            Assert.False(FirmaController.GetByID(firma.ID).Single().aktiv);
+            cut.WaitForAssertion(() => Assert.False(Row(cut, firma.nameZ1).QuerySelector("input[type=checkbox]").HasAttribute("checked")));
+        }
     }
 }

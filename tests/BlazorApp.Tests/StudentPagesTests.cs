@@ -57,14 +57,9 @@ namespace BlazorApp.Tests
         [Fact]
         public void Student_lists_the_chosen_class_and_shows_the_chosen_pupil_with_wishes_and_hint()
         {
-            Scalar($"INSERT INTO Lehrer (name, vorname, aktiv) VALUES ('Anders', '{tag}', 1)");
             using var ctx = new PageTestContext("Administrators", "admin-1");
             var page = ctx.Render<Student>();
             Choose(page, "li.rz-dropdown-item", "K" + tag);
-            Assert.Equal(new[] { "Muster Anna", "Zahn Beat" }, page.FindAll(".rz-listbox li").Select(li => li.TextContent.Trim()));
-
-            // Choosing a teacher (one whose ID is not the class's) leaves the class's pupils listed.
-            Choose(page, "li.rz-dropdown-item", (lehrer != klasse ? "Lehr " : "Anders ") + tag);
             Assert.Equal(new[] { "Muster Anna", "Zahn Beat" }, page.FindAll(".rz-listbox li").Select(li => li.TextContent.Trim()));
 
             page.FindAll(".rz-accordion-header a")[0].Click();
@@ -75,6 +70,26 @@ namespace BlazorApp.Tests
             page.FindAll(".rz-accordion-header a")[1].Click();
             Assert.Contains("Koch " + tag, page.Find("#Grid3 tr.rz-data-row").TextContent);
             Assert.Contains("Es fehlt ein Berufswunsch mit Priorität 1", page.Find(".panel-body").TextContent);
+        }
+
+        // Choosing a teacher (one whose ID is not the class's) leaves the class's pupils listed; clearing the class
+        // lists none of them.
+        [Theory]
+        [InlineData(typeof(Student))]
+        [InlineData(typeof(Student_sik))]
+        public void The_class_drop_down_alone_chooses_the_pupils_listed(Type pageType)
+        {
+            Scalar($"INSERT INTO Lehrer (name, vorname, aktiv) VALUES ('Anders', '{tag}', 1)");
+            using var ctx = new PageTestContext("Administrators", "admin-1");
+            var page = ctx.Render(b => { b.OpenComponent(0, pageType); b.CloseComponent(); });
+            string[] Pupils() => page.FindAll(".col-md-2 .rz-listbox li").Select(li => li.TextContent.Trim()).ToArray();
+            Choose(page, "li.rz-dropdown-item", "K" + tag);
+
+            Choose(page, "li.rz-dropdown-item", (lehrer != klasse ? "Lehr " : "Anders ") + tag);
+            Assert.Equal(new[] { "Muster Anna", "Zahn Beat" }, Pupils());
+
+            page.Find(".rz-dropdown-clear-icon").Click();
+            Assert.DoesNotContain("Zahn Beat", Pupils());
         }
 
         [Fact]

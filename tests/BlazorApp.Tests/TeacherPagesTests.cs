@@ -224,6 +224,24 @@ namespace BlazorApp.Tests
         }
 
         [Fact]
+        public void The_admin_teacher_list_mails_a_teacher_and_deletes_one_by_marking_it_inactive()
+        {
+            var (_, lehrer, _) = Teacher("Weg", 1);
+            lehrer.email = Guid.NewGuid() + "@schule.example";
+            LehrerController.PUT(lehrer);
+            using var ctx = Context("Administrators", "admin-weg");
+            var list = ctx.Render<AdminTeacherList>();
+            list.WaitForState(() => list.FindAll("tr.rz-data-row").Count > 0, Wait);
+            while (!list.FindAll("tr.rz-data-row").Any(r => r.TextContent.Contains(lehrer.email)))
+                list.Find(".rz-paginator-next").Click();
+
+            Row(list, lehrer.email).QuerySelector("button[title='EMail']").Click();
+            Assert.Equal("mailto:" + lehrer.email, ctx.Services.GetRequiredService<Bunit.TestDoubles.BunitNavigationManager>().History.First().Uri);
+            Row(list, lehrer.email).QuerySelector("button[title='Löschen']").Click();
+            Assert.False(LehrerController.GetByID(lehrer.ID).Single().aktiv);
+        }
+
+        [Fact]
         public void The_demo_drop_down_takes_the_chosen_class()
         {
             using var ctx = Context("Lehrer");

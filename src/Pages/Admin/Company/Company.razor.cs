@@ -162,8 +162,8 @@ namespace BlazorApp.Pages.Admin.Company
             if (userid == null)
             {
                 var authState = await authenticationStateTask;
-                // This takes the value of the first claim the user has. If the user has no claims,
-                // FirstOrDefault returns null and reading .Value throws.
+                // This takes the value of the first claim the user has, or null if the user has no
+                // claims.
                 string userId = authState.User.Claims.FirstOrDefault()?.Value;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
@@ -195,6 +195,21 @@ namespace BlazorApp.Pages.Admin.Company
             if (args.CommandColumn.Title == "Ansprechperson")
             {
                 NavigationManager.NavigateTo("/Company/CompanyContact/" + args.RowData.ID.ToString(), false, false);
+            }
+            if (args.CommandColumn.Title == "Löschen")
+            {
+                // As elsewhere in the app, deleting only marks the company inactive; its row then
+                // shows Aktiv cleared.
+                var firma = BlazorApp.Controller.FirmaController.GetByID(args.RowData.ID).First();
+                firma.aktiv = false;
+                firma.mutierer = userid;
+                firma.mutiert_am = DateTime.Now;
+                BlazorApp.Controller.FirmaController.PUT(firma);
+                args.RowData.aktiv = false;
+            }
+            if (args.CommandColumn.Title == "EMail")
+            {
+                NavigationManager.NavigateTo("mailto:" + args.RowData.mail, false, false);
             }
         }
         [Inject]

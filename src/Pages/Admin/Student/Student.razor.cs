@@ -162,7 +162,7 @@ namespace BlazorApp.Pages.Admin.Student
 
         private void OnChange(object value, string name)
         { //Klassedropdown hat gewechselt
-            KlasseID = value.ToString(); //Klasse neu setzen
+            KlasseID = value?.ToString() ?? "0"; //Klasse neu setzen; "0" (keine Klasse), wenn die Auswahl gelöscht wird
                                          //SchuelerUpdate
             Update_Schueler_Klasse();
         }
@@ -258,6 +258,10 @@ namespace BlazorApp.Pages.Admin.Student
 
         public void Submit()
         {
+            _schueler.klasseID = Convert.ToInt32(SchuelerklasseID);
+            _schueler.klassemtypID = Convert.ToInt32(KlasseTypID);
+            _schueler.mutierer = userid;
+            _schueler.mutiert_am = DateTime.Now;
             SchuelerController.PUT(_schueler);
 
         }

@@ -152,7 +152,6 @@ namespace BlazorApp.Pages.Admin.Student
             builder.OpenComponent<Radzen.Blazor.RadzenDropDown<string>>(33);
             builder.AddAttribute(34, "AllowClear", true);
             builder.AddAttribute(35, "Data", intLehrer);
-            builder.AddAttribute(36, "Change", EventCallback.Factory.Create<object>(this, args => OnChange(args, "DropDown")));
             builder.AddAttribute(37, "TextProperty", "bezeichnung");
             builder.AddAttribute(38, "ValueProperty", "id");
             builder.AddAttribute(39, "Value", (object)LehrerID);
@@ -731,8 +730,7 @@ namespace BlazorApp.Pages.Admin.Student
             {
 
                 var authState = await authenticationStateTask;
-                // FirstOrDefault() returns null when the user has no claims, and .Value then
-                // throws.
+                // FirstOrDefault() returns null when the user has no claims, and so does userId.
                 var userId = authState.User.Claims.FirstOrDefault()?.Value;
                 var user = authState.User;
                 if (user.Identity.IsAuthenticated)
@@ -750,8 +748,8 @@ namespace BlazorApp.Pages.Admin.Student
         private void OnChange(object value, string name)
         {
             // The drop-down's Change event passes the new value. Clearing the selection gives a
-            // null value, which makes ToString() throw.
-            this.KlasseID = value.ToString();
+            // null value, which leaves no class chosen ("0").
+            this.KlasseID = value?.ToString() ?? "0";
             Update_Schueler_Klasse();
         }
 
@@ -839,6 +837,10 @@ namespace BlazorApp.Pages.Admin.Student
 
         public void Submit()
         {
+            _schueler.klasseID = Convert.ToInt32(SchuelerklasseID);
+            _schueler.klassentypID = Convert.ToInt32(KlasseTypID);
+            _schueler.mutierer = userid;
+            _schueler.mutiert_am = DateTime.Now;
             Controller.SchuelerController.PUT(_schueler);
 
         }

@@ -132,6 +132,7 @@ namespace BlazorApp.Pages.Admin.Student
         }
         public void ReloadData(int iSchuelerID)
         {
+            SchuelerID = iSchuelerID;
             GridDataZuteilungA = BlazorApp.Controller.ZuteilungController.GetZuteilungBySchuelerID(iSchuelerID);
             // Refresh redraws the grid with the new list; fails if called before the grid
             // reference was captured.

@@ -473,6 +473,18 @@ namespace BlazorApp.Pages.Admin.Teacher
             {
                 NavigationManager.NavigateTo("/Company/CompanyContact/" + args.RowData.ID.ToString(), false, false);
             }
+            if (args.CommandColumn.Title == "Löschen")
+            {
+                // As elsewhere in the app, deleting only marks the teacher inactive.
+                args.RowData.aktiv = false;
+                args.RowData.mutierer = userid;
+                args.RowData.mutiert_am = DateTime.Now;
+                LehrerController.PUT(args.RowData);
+            }
+            if (args.CommandColumn.Title == "EMail")
+            {
+                NavigationManager.NavigateTo("mailto:" + args.RowData.email, false, false);
+            }
 
         }
     }
