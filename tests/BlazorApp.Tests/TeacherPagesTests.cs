@@ -200,6 +200,57 @@ namespace BlazorApp.Tests
         }
 
         [Fact]
+        public void A_new_teacher_without_classes_opens_the_pupils_page_with_no_class_chosen()
+        {
+            var user = "Ohne-" + Guid.NewGuid();
+            using var ctx = StudentContext(user, LehrerController.GetByUserID(user).Single());
+            var page = ctx.Render<TeacherStudent>();
+
+            Loaded(page, () => Assert.Contains("von 0 Schüler erfasst", page.Find(".col-md-2 .panel-body").TextContent));
+            Assert.Empty(page.FindAll(".col-md-2 .rz-dropdown-item"));
+        }
+
+        [Fact]
+        public void Clearing_the_class_choice_empties_the_pupil_list()
+        {
+            var (page, ctx, _, _) = PupilPage("Clear", 0);
+            using var __ = ctx;
+
+            page.Find(".col-md-2 .rz-dropdown-clear-icon").Click();
+
+            page.WaitForAssertion(() => Assert.DoesNotContain("Clear Kind", page.Find(".col-md-2 .rz-listbox").TextContent));
+            Assert.Contains("von 0 Schüler erfasst", page.Find(".col-md-2 .panel-body").TextContent);
+        }
+
+        [Fact]
+        public void In_a_new_tab_without_session_data_the_teacher_sees_the_saved_contact_data_and_classes()
+        {
+            var (user, _, _) = Teacher("Tab", 1);
+            using var ctx = Context("Lehrer", user, browserStorage: true);
+            KlassentypController.POST(new Klassentyp { bezeichnung = "Typ", aktiv = true, mutierer = "typ" });
+
+            var contact = ctx.Render<TeacherContact>();
+            contact.WaitForAssertion(() => Assert.Equal("Lehrer-Tab", contact.Find("#namez1").GetAttribute("value")), Wait);
+            ctx.SessionStorage.Items.Clear();
+            var pupils = ctx.Render<TeacherStudent>();
+            Loaded(pupils, () => Assert.Equal("Tab-1", pupils.Find(".col-md-2 .rz-dropdown-label").TextContent.Trim()));
+        }
+
+        [Theory]
+        [InlineData("/Teacher/Dashboard")]
+        [InlineData("/Teacher/TeacherContact")]
+        [InlineData("/Teacher/TeacherStudent")]
+        public void A_visitor_who_is_not_signed_in_is_turned_away_from_the_teachers_pages(string path)
+        {
+            using var ctx = Context(null);
+            ctx.Services.GetRequiredService<NavigationManager>().NavigateTo(path);
+
+            var app = ctx.Render<App>();
+
+            app.WaitForAssertion(() => Assert.Contains("Not authorized", app.Markup), Wait);
+        }
+
+        [Fact]
         public async Task The_admin_teacher_list_opens_a_teachers_contact_data_and_pupils_by_the_teachers_id()
         {
             var (_, lehrer, _) = Teacher("Admin", 1);

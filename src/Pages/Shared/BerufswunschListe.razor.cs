@@ -397,7 +397,7 @@ namespace BlazorApp.Pages.Shared
                 //Checken ob zuminest 1 Berufswunsch iummer 1 ist
                 if (BlazorApp.Controller.SchuelerBerufController.Has_Prio1(SchuelerID) == false)
                 {
-                    berufhinweis = berufhinweis +"\r\n- Es fehlt ein Berufswunsch mit Priorität 1";
+                    berufhinweis = berufhinweis +"\r\n- Es fehlt ein Berufswunsch mit Priorität 1<br />";
                 };
                 //Checken ob Berufsangebote mehrfach vorkommen
                 if (BlazorApp.Controller.SchuelerBerufController.Has_Dublicates(SchuelerID) == true)

@@ -66,9 +66,8 @@ namespace BlazorApp.Pages.Shared
                 kl.bezeichnung = k.bezeichnung;
                 intKlasse.Add(kl);
             }
-            // Preselects the first class; with no active classes, Klasse[0] throws and
-            // initialization fails.
-            KlasseID = Klasse[0].ID.ToString();
+            // Preselects the first class; with no active classes, "0" stands for no selection.
+            KlasseID = Klasse.FirstOrDefault()?.ID.ToString() ?? "0";
         }
 
         public Task OnChange(object value, string name)

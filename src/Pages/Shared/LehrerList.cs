@@ -55,13 +55,12 @@ namespace BlazorApp.Pages.Shared
             {
                 iLehrer ll = new iLehrer();
                 ll.id = k.ID.ToString();
-                // Display text is surname then first name; a null name or vorname makes ToString
-                // throw here.
-                ll.bezeichnung = k.name.ToString()+" "+k.vorname.ToString();
+                // Display text is surname then first name; a null name or vorname adds nothing.
+                ll.bezeichnung = k.name+" "+k.vorname;
                 intLehrer.Add(ll);
             }
-            // Preselects the first teacher; throws if there are no active teachers.
-            LehrerID = Lehrer[0].ID.ToString();
+            // Preselects the first teacher; with no active teachers, "0" stands for no selection.
+            LehrerID = Lehrer.FirstOrDefault()?.ID.ToString() ?? "0";
         }
 
         public Task OnChange(object value, string name)

@@ -17,6 +17,7 @@ using System.Linq;
 
 namespace BlazorApp.Pages.Teacher
 {
+    [Microsoft.AspNetCore.Authorization.Authorize]
     [Route("/Teacher/Dashboard")]
     public class Dashboard : BlazorApp.Pages.Admin.ListBase
     {
@@ -51,22 +52,22 @@ namespace BlazorApp.Pages.Teacher
         /// RowBound adds the rowred and rowgreen classes, which are defined here. If a class name
         /// changes, change it in both places.
         /// </summary>
-        private const string PageStyle = "<style>\r\n    .e-icons {\r\n        font-size: 10px;\r\n    }\r\n\r\n    .e-search:before {\r\n        content: '\\e993';\r\n    }\r\n\r\n    .e-upload:before {\r\n        content: '\\e725';\r\n    }\r\n\r\n    .e-font:before {\r\n        content: '\\e34c';\r\n    }\r\n\r\n    .e-plus-icon::before {\r\n        content: '\\e78f';\r\n    }\r\n\r\n    .e-pager {\r\n        display: none;\r\n    }\r\n\r\n    .btn {\r\n        border-radius: 0;\r\n        height: 24px;\r\n        width: 24px;\r\n    }\r\n\r\n    .e-copy::before {\r\n        content: '\\e77b';\r\n    }\r\n\r\n    .e-btn.e-icon-btn {\r\n        padding: initial;\r\n    }\r\n\r\n      .rowred { \r\n        background-color: #ffcccc;    //for changing the row background color \r\n    } \r\n          .rowgreen { \r\n        background-color: #80ffbf;    //for changing the row background color \r\n    } \r\n    .e-grid .e-rowcell {                              //changed using CSS \r\n        color: green !important;     //for changing the font-color for row content \r\n    } \r\n</style>\r\n\r\n";
+        private const string PageStyle = "<style>\r\n    .e-icons {\r\n        font-size: 10px;\r\n    }\r\n\r\n    .e-search:before {\r\n        content: '\\e993';\r\n    }\r\n\r\n    .e-upload:before {\r\n        content: '\\e725';\r\n    }\r\n\r\n    .e-font:before {\r\n        content: '\\e34c';\r\n    }\r\n\r\n    .e-plus-icon::before {\r\n        content: '\\e78f';\r\n    }\r\n\r\n    .e-pager {\r\n        display: none;\r\n    }\r\n\r\n    .btn {\r\n        border-radius: 0;\r\n        height: 24px;\r\n        width: 24px;\r\n    }\r\n\r\n    .e-copy::before {\r\n        content: '\\e77b';\r\n    }\r\n\r\n    .e-btn.e-icon-btn {\r\n        padding: initial;\r\n    }\r\n\r\n      .rowred { \r\n        background-color: #ffcccc;    /* for changing the row background color */ \r\n    } \r\n          .rowgreen { \r\n        background-color: #80ffbf;    /* for changing the row background color */ \r\n    } \r\n    .e-grid .e-rowcell {                              /* changed using CSS */ \r\n        color: green !important;     /* for changing the font-color for row content */ \r\n    } \r\n</style>\r\n\r\n";
 
         protected override async Task OnInitializedAsync()
         {
 
             AuthenticationState authState = await authenticationStateTask;
-            // The user ID is the value of the first claim, whatever its type. If the user has no
-            // claims, FirstOrDefault returns null and reading Value throws.
+            // The user ID is the value of the first claim, whatever its type. Only a signed-in user
+            // reaches the page, so there is always a first claim.
             userid = authState.User.Claims.FirstOrDefault().Value;
             var user = authState.User;
             await sessionStorage.SetItemAsync("UserID", userid);
 
             Lehrerdaten = LehrerController.GetByUserID(userid);
 
-            // First throws if no teacher is found for the user ID. If several are found, only the
-            // first one is shown.
+            // GetByUserID creates the teacher when none is found for the user ID, so First finds
+            // one. If several are found, only the first one is shown.
             _lehrer = Lehrerdaten.First();
             // The teacher ID is stored as a string alongside the user ID in session storage.
             await sessionStorage.SetItemAsync("LehrerID", _lehrer.ID.ToString());

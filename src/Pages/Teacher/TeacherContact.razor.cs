@@ -15,6 +15,7 @@ using Klasse = BWPMModels.Klasse;
 
 namespace BlazorApp.Pages.Teacher
 {
+    [Microsoft.AspNetCore.Authorization.Authorize]
     [Route("/Teacher/TeacherContact")]
     [Route("/Teacher/TeacherContact/{paramtid:int}")]
     public partial class Teacher : Admin.ListBase
@@ -149,6 +150,7 @@ namespace BlazorApp.Pages.Teacher
                 _lehrer.schulhausID ??= _schulhaus.FirstOrDefault()?.ID;
                 GridData = KlasseController.GetByLehrerID(_lehrer.ID);
                 await sessionStorage.SetItemAsync("LehrerID", _lehrer.ID.ToString());
+                StateHasChanged();
             }
         }
 

@@ -20,6 +20,7 @@ using MouseEventArgs = Microsoft.AspNetCore.Components.Web.MouseEventArgs;
 
 namespace BlazorApp.Pages.Teacher
 {
+    [Microsoft.AspNetCore.Authorization.Authorize]
     [Route("/Teacher/TeacherStudent")]
     [Route("/Teacher/TeacherStudent/{paramtid:int}")]
 
@@ -464,10 +465,12 @@ namespace BlazorApp.Pages.Teacher
             }
             else
             {
-                lehrerID = await sessionStorage.GetItemAsync<string>("LehrerID");
+                // A new tab has no session data yet; the signed-in user's teacher is then read as the Übersicht does.
+                lehrerID = await sessionStorage.GetItemAsync<string>("LehrerID")
+                    ?? BlazorApp.Controller.LehrerController.GetByUserID((await authenticationStateTask).User.Claims.FirstOrDefault()?.Value).First().ID.ToString();
             }
 
-            userid = await sessionStorage.GetItemAsync<string>("UserID");
+            userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
 
 
             Klasse = BlazorApp.Controller.KlasseController.GetByLehrerID(Convert.ToInt32(lehrerID));
@@ -483,10 +486,10 @@ namespace BlazorApp.Pages.Teacher
 
 
 
-            KlasseID = Klasse[0].ID.ToString();
-            SchuelerklasseID = Klasse[0].ID.ToString();
+            KlasseID = Klasse.FirstOrDefault()?.ID.ToString() ?? "0";
+            SchuelerklasseID = Klasse.FirstOrDefault()?.ID.ToString() ?? "0";
 
-            KlasseTypID = klassentyp[0].ID.ToString();
+            KlasseTypID = klassentyp.FirstOrDefault()?.ID.ToString() ?? "0";
 
 
             Update_Schueler_Klasse();
@@ -504,7 +507,7 @@ namespace BlazorApp.Pages.Teacher
 
         private void OnChange(object value, string name)
         {
-            KlasseID = value.ToString();
+            KlasseID = value?.ToString() ?? "0";
             Update_Schueler_Klasse();
         }
 
