@@ -71,10 +71,12 @@ namespace BlazorApp.Tests
         private static void SelectRow(IRenderedComponent<IComponent> cut, string text) =>
             Click(cut, "tr.rz-data-row td:first-child", td => td.ParentElement.TextContent.Contains(text));
 
-        private static IRenderedComponent<IComponent> Open<T>(PageTestContext ctx, int paramfid = 0) where T : IComponent =>
+        private static IRenderedComponent<IComponent> Open<T>(PageTestContext ctx, int paramfid = 0) where T : IComponent => Open(ctx, typeof(T), paramfid);
+
+        private static IRenderedComponent<IComponent> Open(PageTestContext ctx, Type page, int paramfid = 0) =>
             (IRenderedComponent<IComponent>)ctx.Render(b =>
             {
-                b.OpenComponent(0, typeof(T));
+                b.OpenComponent(0, page);
                 if (paramfid != 0)
                     b.AddAttribute(1, "paramfid", paramfid);
                 b.CloseComponent();
@@ -103,6 +105,49 @@ namespace BlazorApp.Tests
                 Click(cut, button, _ => true);
                 Assert.Equal("/Company/" + page, Uri(ctx));
             }
+        }
+
+        // A visitor who is not signed in gets "Not authorized" in place of a company page.
+        [Theory]
+        [InlineData("/Company/Dashboard")]
+        [InlineData("/Company/Company")]
+        [InlineData("/Company/CompanyContact")]
+        [InlineData("/Company/Berufsangebot")]
+        [InlineData("/Company/Test")]
+        public void A_visitor_who_is_not_signed_in_is_not_authorized_for_a_company_page(string path)
+        {
+            using var ctx = new PageTestContext();
+            ctx.Services.GetRequiredService<NavigationManager>().NavigateTo(path);
+            var cut = ctx.Render<App>();
+
+            cut.WaitForAssertion(() => Assert.Contains("Not authorized", cut.Markup));
+        }
+
+        // Opened straight away in a new tab, before the dashboard has stored UserID and FirmaID, a page shows
+        // the signed-in company's data; its forms save there.
+        [Theory]
+        [InlineData(typeof(CompanyForm))]
+        [InlineData(typeof(Pages.Company.Test))]
+        [InlineData(typeof(Pages.Company.CompanyContact))]
+        [InlineData(typeof(Pages.Company.Berufsangebot))]
+        public void A_company_page_opened_in_a_new_tab_shows_and_saves_the_signed_in_companys_data(Type page)
+        {
+            var user = Unique("tab");
+            using var ctx = new PageTestContext("Firma", user);
+            var firma = NewCompany(user);
+            var kunz = Unique("Kunz");
+            NewContact(firma, kunz);
+            var cut = Open(ctx, page);
+
+            if (page == typeof(Pages.Company.CompanyContact) || page == typeof(Pages.Company.Berufsangebot))
+            {
+                cut.WaitForAssertion(() => Assert.Contains(kunz, cut.Markup));
+                return;
+            }
+            cut.WaitForAssertion(() => Assert.Equal(firma.nameZ1, cut.Find("#namez1").GetAttribute("value")));
+            Change(cut, "#ansprechperson_name", "Roth");
+            Click(cut, "button", "Speichern");
+            Assert.Equal("Roth", FirmaController.GetByID(firma.ID).Single().ansprechperson_name);
         }
 
         [Fact]
@@ -228,18 +273,22 @@ namespace BlazorApp.Tests
             cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("tr.rz-data-row")));
         }
 
-        [Fact]
-        public void A_company_without_its_data_is_sent_to_the_company_form_from_contacts_and_offers()
+        // The company itself, or an administrator who opened the company's pages from the list.
+        [Theory]
+        [InlineData("Firma")]
+        [InlineData("Administrators")]
+        public void A_company_without_its_data_is_sent_to_the_company_form_from_contacts_and_offers(string role)
         {
             var user = Unique("new");
-            using var ctx = new PageTestContext("Firma", user);
-            SignedIn(ctx, FirmaController.GetByUserID(user).Single());
+            using var ctx = new PageTestContext(role, user);
+            var firma = role == "Firma" ? SignedIn(ctx, FirmaController.GetByUserID(user).Single()) : FirmaController.GetByUserID(Unique("new")).Single();
+            var paramfid = role == "Firma" ? 0 : firma.ID;
 
-            foreach (var cut in new[] { Open<Pages.Company.CompanyContact>(ctx), Open<Pages.Company.Berufsangebot>(ctx) })
+            foreach (var cut in new[] { Open<Pages.Company.CompanyContact>(ctx, paramfid), Open<Pages.Company.Berufsangebot>(ctx, paramfid) })
             {
                 cut.WaitForAssertion(() => Assert.Contains("Bitte zuerst die Firmen-Daten vollständig ausfüllen.", cut.Find(".e-dialog").TextContent));
                 Click(cut, ".e-dialog button", "OK");
-                Assert.Equal("/Company/Company", Uri(ctx));
+                Assert.Equal(role == "Firma" ? "/Company/Company" : $"/Company/Company/{firma.ID}", Uri(ctx));
             }
         }
 

@@ -15,6 +15,7 @@ using Syncfusion.Blazor.DropDowns;
 
 namespace BlazorApp.Pages.Company
 {
+    [Microsoft.AspNetCore.Authorization.Authorize]
     public partial class Berufsangebot : ListBase
     {
 
@@ -110,7 +111,7 @@ namespace BlazorApp.Pages.Company
                 zeiten.Add(ze);
             }
 
-            userid = await sessionStorage.GetItemAsync<string>("UserID");
+            userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
 
             if (paramfid != 0)
             {
@@ -129,8 +130,8 @@ namespace BlazorApp.Pages.Company
             }
             else
             {
-                firmaid = await sessionStorage.GetItemAsync<string>("FirmaID");
-                get_ansprechaprtner(firmaid);
+                firmaid = await sessionStorage.GetItemAsync<string>("FirmaID") ?? _firma.ID.ToString();
+                await get_ansprechaprtner(firmaid);
                 GridData = FirmaberufController.GetAllAktiveByFirmaID(Convert.ToInt32(firmaid));
             }
         }
@@ -176,7 +177,7 @@ namespace BlazorApp.Pages.Company
             if (ShowDialogCompany == true)
             {
                 ShowDialogCompany = false;
-                NavigationManager.NavigateTo("/Company/Company", false);
+                NavigationManager.NavigateTo("/Company/Company" + (paramfid != 0 ? "/" + paramfid : ""), false);
             }
         }
 

@@ -26,6 +26,7 @@ namespace BlazorApp.Pages.Company
 	/// </summary>
 	[Route("/Company/Company")]
 	[Route("/Company/Company/{paramfid:int}")]
+	[Microsoft.AspNetCore.Authorization.Authorize]
 
 	public class Company : ListBase
 	{
@@ -341,7 +342,7 @@ namespace BlazorApp.Pages.Company
 			if (requiredEmail)
 			{
 				builder.AddAttribute(12, "required", "required");
-				builder.AddAttribute(13, "typeof", "email");
+				builder.AddAttribute(13, "type", "email");
 			}
 			builder.AddAttribute(14, "Value", value);
 			builder.AddAttribute(15, "ValueChanged", EventCallback.Factory.Create<string>(this, setValue));
@@ -438,7 +439,7 @@ namespace BlazorApp.Pages.Company
 		/// </summary>
 		protected override async Task OnInitializedAsync()
 		{
-		userid = await sessionStorage.GetItemAsync<string>("UserID");
+		userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
 			if (paramfid != 0)
 			{
 				Firmendaten = FirmaController.GetByID(paramfid);

@@ -15,6 +15,7 @@ namespace BlazorApp.Pages.Company
 {
 	[Route("/Company/CompanyContact")]
 	[Route("/Company/CompanyContact/{paramfid:int}")]
+	[Microsoft.AspNetCore.Authorization.Authorize]
 	public class CompanyContact : ListBase
 	{
 		[Parameter]
@@ -52,7 +53,7 @@ namespace BlazorApp.Pages.Company
 			if (ShowDialog)
 			{
 				ShowDialog = false; //true nur in OnAfterRenderAsyn
-				NavigationManager.NavigateTo("/Company/Company", false);
+				NavigationManager.NavigateTo("/Company/Company" + (paramfid != 0 ? "/" + paramfid : ""), false);
 			}
 			else
 			{
@@ -68,7 +69,7 @@ namespace BlazorApp.Pages.Company
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
 			if (!firstRender) return;
-			userid = await sessionStorage.GetItemAsync<string>("UserID");
+			userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
 			if (paramfid != 0)  //Beim Wechsel von der Firmenübersicht her oder wenn eine Firma (admin) bearbeitet wird
 			{
 				Firmendaten = FirmaController.GetByID(paramfid);

@@ -20,6 +20,7 @@ using BWPMModels;
 namespace BlazorApp.Pages.Company
 {
     [Microsoft.AspNetCore.Components.RouteAttribute("/Company/Test")]
+    [Microsoft.AspNetCore.Authorization.Authorize]
     public class Test : ListBase
     {
         public List<Firma> Firmendaten { get; set; }
@@ -28,8 +29,8 @@ namespace BlazorApp.Pages.Company
         public static int? pkey { get; set; }
 
         /// <summary>
-        /// EditForm needs a non-null Model. This default holds until OnInitialized replaces it with
-        /// the loaded record.
+        /// EditForm needs a non-null Model. This default holds until OnInitializedAsync replaces it
+        /// with the loaded record.
         /// </summary>
         private Firma _firma { get; set; } = new Firma();
         private string userid = "";
@@ -56,13 +57,14 @@ namespace BlazorApp.Pages.Company
         private void SaveClick()
         {
         }
-        protected override async void OnInitialized()
+        protected override async Task OnInitializedAsync()
         {
-            // All data on the page belongs to this one user id.
-            userid = "4c456017-85b9-4f34-a42c-f3ac534cc34f";
+            // All data on the page belongs to the signed-in user: the id the Company Dashboard
+            // stored, else the one of the authentication state.
+            userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
             Firmendaten = BlazorApp.Controller.FirmaController.GetByUserID(userid);
-            // Only the first Firma of the user is edited. First throws InvalidOperationException
-            // when the list is empty, so a user without a company record cannot open the page.
+            // Only the first Firma of the user is edited. GetByUserID creates the record of a user
+            // who has none, so the list is not empty.
             _firma = Firmendaten.First();
         }
 
@@ -184,7 +186,7 @@ namespace BlazorApp.Pages.Company
                 _firma.web, value => _firma.web = value, () => _firma.web);
             // With textArea set, InputTextArea renders a multi-line box in place of a single-line
             // input.
-            AddInputRow(builder, 19, "Bemerkungen", "Bemerkung", "bemerkung", "Internet",
+            AddInputRow(builder, 19, "Bemerkungen", "Bemerkung", "bemerkung", "Bemerkung",
                 _firma.bemerkung, value => _firma.bemerkung = value, () => _firma.bemerkung, textArea: true);
             builder.CloseElement();
             builder.CloseElement();
@@ -298,7 +300,7 @@ namespace BlazorApp.Pages.Company
             if (isMail)
             {
                 builder.AddAttribute(13, "required", "required");
-                builder.AddAttribute(14, "typeof", "email");
+                builder.AddAttribute(14, "type", "email");
             }
             // Value, ValueChanged and ValueExpression together are what @bind-Value expands to.
             // InputBase needs ValueExpression to find the field in the EditContext, and it throws
