@@ -107,22 +107,6 @@ namespace BlazorApp.Tests
             }
         }
 
-        // A visitor who is not signed in gets "Not authorized" in place of a company page.
-        [Theory]
-        [InlineData("/Company/Dashboard")]
-        [InlineData("/Company/Company")]
-        [InlineData("/Company/CompanyContact")]
-        [InlineData("/Company/Berufsangebot")]
-        [InlineData("/Company/Test")]
-        public void A_visitor_who_is_not_signed_in_is_not_authorized_for_a_company_page(string path)
-        {
-            using var ctx = new PageTestContext();
-            ctx.Services.GetRequiredService<NavigationManager>().NavigateTo(path);
-            var cut = ctx.Render<App>();
-
-            cut.WaitForAssertion(() => Assert.Contains("Not authorized", cut.Markup));
-        }
-
         // Opened straight away in a new tab, before the dashboard has stored UserID and FirmaID, a page shows
         // the signed-in company's data; its forms save there.
         [Theory]

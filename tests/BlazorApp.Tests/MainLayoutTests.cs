@@ -42,6 +42,28 @@ namespace BlazorApp.Tests
             Assert.Equal(path, new Uri(ctx.Services.GetRequiredService<NavigationManager>().Uri).AbsolutePath);
         }
 
+        // A visitor who is not signed in gets "Not authorized" in place of a company or teacher page, and a
+        // company user in place of an administrator's page.
+        [Theory]
+        [InlineData(null, "/Company/Dashboard")]
+        [InlineData(null, "/Company/Company")]
+        [InlineData(null, "/Company/CompanyContact")]
+        [InlineData(null, "/Company/Berufsangebot")]
+        [InlineData(null, "/Company/Test")]
+        [InlineData(null, "/Teacher/Dashboard")]
+        [InlineData(null, "/Teacher/TeacherContact")]
+        [InlineData(null, "/Teacher/TeacherStudent")]
+        [InlineData("Firma", "/Admin/AspNetUsers/AspNetUserRolleList")]
+        [InlineData("Firma", "/Admin/Anrede/AnredeList")]
+        public void A_page_turns_away_a_user_without_its_rights(string role, string path)
+        {
+            using var ctx = new PageTestContext(role);
+            ctx.Services.GetRequiredService<NavigationManager>().NavigateTo(path);
+            var app = ctx.Render<App>();
+
+            app.WaitForAssertion(() => Assert.Contains("Not authorized", app.Markup));
+        }
+
         [Fact]
         public async Task Choosing_a_theme_puts_its_stylesheet_into_the_page()
         {

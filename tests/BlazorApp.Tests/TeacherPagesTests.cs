@@ -236,20 +236,6 @@ namespace BlazorApp.Tests
             Loaded(pupils, () => Assert.Equal("Tab-1", pupils.Find(".col-md-2 .rz-dropdown-label").TextContent.Trim()));
         }
 
-        [Theory]
-        [InlineData("/Teacher/Dashboard")]
-        [InlineData("/Teacher/TeacherContact")]
-        [InlineData("/Teacher/TeacherStudent")]
-        public void A_visitor_who_is_not_signed_in_is_turned_away_from_the_teachers_pages(string path)
-        {
-            using var ctx = Context(null);
-            ctx.Services.GetRequiredService<NavigationManager>().NavigateTo(path);
-
-            var app = ctx.Render<App>();
-
-            app.WaitForAssertion(() => Assert.Contains("Not authorized", app.Markup), Wait);
-        }
-
         [Fact]
         public async Task The_admin_teacher_list_opens_a_teachers_contact_data_and_pupils_by_the_teachers_id()
         {
