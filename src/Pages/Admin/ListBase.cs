@@ -1,3 +1,4 @@
+using Blazored.SessionStorage;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 
@@ -13,5 +14,14 @@ namespace BlazorApp.Pages.Admin
 
         [Inject]
         protected NavigationManager NavigationManager { get; set; }
+
+        [Inject]
+        protected ISessionStorageService SessionStorage { get; set; }
+
+        /// <summary>
+        /// The user ID that the "Übersicht" keeps in the tab's session storage, else the signed-in user's (the first claim).
+        /// </summary>
+        protected async Task<string> GetUserID() =>
+            await SessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
     }
 }

@@ -111,7 +111,7 @@ namespace BlazorApp.Pages.Company
                 zeiten.Add(ze);
             }
 
-            userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
+            userid = await GetUserID();
 
             if (paramfid != 0)
             {

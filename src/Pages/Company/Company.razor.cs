@@ -439,7 +439,7 @@ namespace BlazorApp.Pages.Company
 		/// </summary>
 		protected override async Task OnInitializedAsync()
 		{
-		userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
+		userid = await GetUserID();
 			if (paramfid != 0)
 			{
 				Firmendaten = FirmaController.GetByID(paramfid);

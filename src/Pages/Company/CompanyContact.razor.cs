@@ -69,7 +69,7 @@ namespace BlazorApp.Pages.Company
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
 			if (!firstRender) return;
-			userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
+			userid = await GetUserID();
 			if (paramfid != 0)  //Beim Wechsel von der Firmenübersicht her oder wenn eine Firma (admin) bearbeitet wird
 			{
 				Firmendaten = FirmaController.GetByID(paramfid);

@@ -61,7 +61,7 @@ namespace BlazorApp.Pages.Company
         {
             // All data on the page belongs to the signed-in user: the id the Company Dashboard
             // stored, else the one of the authentication state.
-            userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
+            userid = await GetUserID();
             Firmendaten = BlazorApp.Controller.FirmaController.GetByUserID(userid);
             // Only the first Firma of the user is edited. GetByUserID creates the record of a user
             // who has none, so the list is not empty.

@@ -470,7 +470,7 @@ namespace BlazorApp.Pages.Teacher
                     ?? BlazorApp.Controller.LehrerController.GetByUserID((await authenticationStateTask).User.Claims.FirstOrDefault()?.Value).First().ID.ToString();
             }
 
-            userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
+            userid = await GetUserID();
 
 
             Klasse = BlazorApp.Controller.KlasseController.GetByLehrerID(Convert.ToInt32(lehrerID));

@@ -122,7 +122,7 @@ namespace BlazorApp.Pages.Admin.Student
             // userid is stamped into mutierer on every write made on this page; without a UserID in
             // the session it is the signed-in user's first claim, as the other admin pages store it.
             lehrerID = await sessionStorage.GetItemAsync<string>("LehrerID");
-            userid = await sessionStorage.GetItemAsync<string>("UserID") ?? (await authenticationStateTask).User.Claims.FirstOrDefault()?.Value;
+            userid = await GetUserID();
             //Klassendaten holen
             Klasse = KlasseController.GetAllActiveData();
             intKlasse.Clear();
