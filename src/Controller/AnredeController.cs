@@ -64,8 +64,7 @@ namespace BlazorApp.Controller
             });
             s.dsdaten.Tables[0].Rows.Add(dr);
             s.Update_Tabeldata();
-            List<Anrede> retdata = GetAllData();
-            return retdata.Max(x => x.ID);
+            return new dbhelper().Get_MaxID("Anrede");
         }
 
         public static void PUT(Anrede Anrededata)

@@ -81,8 +81,7 @@ namespace BlazorApp.Controller
             });
             h.dsdaten.Tables[0].Rows.Add(dr);
             h.Update_Tabeldata();
-            List<Ansprechpartner> result = GetAllData();
-            return result.Max(x => x.ID);
+            return new dbhelper().Get_MaxID("Ansprechpartner");
         }
         public static void PUT(Ansprechpartner Ansprechpartnerdata)
         {

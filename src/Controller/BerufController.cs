@@ -67,8 +67,7 @@ namespace BlazorApp.Controller
             });
             h.dsdaten.Tables[0].Rows.Add(dr);
             h.Update_Tabeldata();
-            List<Beruf> result = GetAllData();
-            return result.Max(x => x.ID);
+            return new dbhelper().Get_MaxID("Beruf");
         }
         public static void PUT(Beruf Berufdata)
         {

@@ -114,9 +114,7 @@ namespace BlazorApp.Controller
 
             HH.Update_Tabeldata();
 
-            var result=GetAllData();
-
-            res = result.Max(x => x.ID);
+            res = new Helper.dbhelper().Get_MaxID("Klasse");
 
             return res;
         }

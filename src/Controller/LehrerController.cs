@@ -169,8 +169,7 @@ namespace BlazorApp.Controller
 			// Änderungen der dsdaten zur Datenbank überweisen
 			dbh.Update_Tabeldata();
 			// Den letzten Id abfragen
-			List<Lehrer> itemsLast = GetAllData();
-			return itemsLast.Max(x => x.ID);
+			return new dbhelper().Get_MaxID("Lehrer");
 		}
 		/// <summary>
 		/// Methode zur Annahme der PUT Anfrage

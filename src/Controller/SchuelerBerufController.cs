@@ -187,8 +187,7 @@ namespace BlazorApp.Controller
 			// Änderungen der dsdaten zur Datenbank überweisen
 			dbh.Update_Tabeldata();
 			// Den letzten Id abfragen
-			List<SchuelerBeruf> itemsLast = GetAllData();
-			return itemsLast.Max(x => x.ID);
+			return new dbhelper().Get_MaxID("SchuelerBeruf");
 		}
 		/// <summary>
 		/// Methode zur Annahme der PUT Anfrage

@@ -144,8 +144,7 @@ namespace BlazorApp.Controller
 			// Änderungen der dsdaten zur Datenbank überweisen
 			dbh.Update_Tabeldata();
 			// Den letzten Id abfragen
-			List<Schueler> itemsLast = GetAllData();
-			return itemsLast.Max(x => x.ID);
+			return new dbhelper().Get_MaxID("Schueler");
 		}
 		/// <summary>
 		/// Methode zur Annahme der PUT Anfrage

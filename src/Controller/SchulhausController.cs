@@ -119,8 +119,7 @@ namespace BlazorApp.Controller
 			// Änderungen der dsdaten zur Datenbank überweisen
 			dbh.Update_Tabeldata();
 			// Den letzten Id abfragen
-			List<Schulhaus> itemsLast = GetAllData();
-			return itemsLast.Max(x => x.ID);
+			return new dbhelper().Get_MaxID("Schulhaus");
 		}
 		/// <summary>
 		/// Methode zur Annahme der PUT Anfrage

@@ -39,7 +39,7 @@ namespace BlazorApp.Controller
                 s.dsdaten.Tables[0].Rows.Add(dr);
             s.Update_Tabeldata();
             if (Userdata.ID == 0)
-                Userdata.ID = GetAllData().Max(u => u.ID);
+                Userdata.ID = new dbhelper().Get_MaxID("User");
         }
 
         public static void DELETE(User Userdata)

@@ -48,7 +48,7 @@ namespace BlazorApp.Controller
             });
             s.dsdaten.Tables[0].Rows.Add(dr);
             s.Update_Tabeldata();
-            return GetAllData().Max(x => x.ID);
+            return new dbhelper().Get_MaxID("Zeiten");
         }
 
         public static void PUT(Zeiten Zeitendata)

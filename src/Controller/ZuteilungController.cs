@@ -91,8 +91,7 @@ namespace BlazorApp.Controller
             db.dsdaten.Tables[0].Rows.Add(dr);
             db.Update_Tabeldata();
             // The new ID is read back as the highest ID of the table, which the row just added holds.
-            List<BWPMModels.Zuteilung> fa = GetAllData();
-            return fa.Max(x => x.ID);
+            return new BlazorApp.Helper.dbhelper().Get_MaxID("Zuteilung");
         }
         public static void PUT(BWPMModels.Zuteilung Zuteilungdata)
         {

@@ -54,6 +54,13 @@ namespace BlazorApp.Helper
             }
         }
 
+        // The highest ID of the table; right after an insert, the new row's.
+        public int Get_MaxID(String Tablename)
+        {
+            Get_Tabledata("Select max(ID) from [" + Tablename + "]", false, true);
+            return Convert.ToInt32(dsdaten.Tables[0].Rows[0][0]);
+        }
+
         public void add_sp_param(string paramname,string paramvalue)
         {
             DataRow dr1 = SP_Parameters.NewRow(); dr1[0] = paramname; dr1[1] = paramvalue;
