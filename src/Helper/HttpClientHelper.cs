@@ -60,20 +60,20 @@ namespace BlazorApp.Helper
                     {
                         api = api + "/" + key;
                     }
-                    var response7 = client.PutAsJsonAsync(api, daten).Result;
-                    Results.resultstatuscode = response7.StatusCode.ToString();
+                    var putResponse = client.PutAsJsonAsync(api, daten).Result;
+                    Results.resultstatuscode = putResponse.StatusCode.ToString();
                     return;
                 case "POST":
-                    var response8 = client.PostAsJsonAsync(api, daten).Result;
-                    this.Results.resultstatuscode = response8.StatusCode.ToString();
+                    var postResponse = client.PostAsJsonAsync(api, daten).Result;
+                    this.Results.resultstatuscode = postResponse.StatusCode.ToString();
                     return;
                 case "DELETE":
                     if (key != "")
                     {
                         api = api + "/" + key;
                     }
-                    var response9 = client.DeleteAsync(api).Result;
-                    this.Results.resultstatuscode = response9.StatusCode.ToString();
+                    var deleteResponse = client.DeleteAsync(api).Result;
+                    this.Results.resultstatuscode = deleteResponse.StatusCode.ToString();
                     return;
             }
         }
