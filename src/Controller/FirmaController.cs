@@ -84,8 +84,6 @@ namespace BlazorApp.Controller
 
         public static int POST(Firma Firmadata)
         {
-            int res;
-
             var HH = new Helper.dbhelper();
 
 
@@ -116,9 +114,7 @@ namespace BlazorApp.Controller
 
             HH.Update_Tabeldata();
 
-            res = new Helper.dbhelper().Get_MaxID("Firma");
-
-            return res;
+            return new Helper.dbhelper().Get_MaxID("Firma");
         }
 
 

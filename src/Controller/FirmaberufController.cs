@@ -83,8 +83,6 @@ namespace BlazorApp.Controller
 
         public static int POST(Firmaberuf Firmaberufdata)
         {
-            int res;
-
             var HH = new Helper.dbhelper();
 
 
@@ -115,9 +113,7 @@ namespace BlazorApp.Controller
 
             HH.Update_Tabeldata();
 
-            res = new Helper.dbhelper().Get_MaxID("Firmaberuf");
-
-            return res;
+            return new Helper.dbhelper().Get_MaxID("Firmaberuf");
         }
 
 

@@ -82,8 +82,6 @@ namespace BlazorApp.Controller
 
         public static int POST(Klasse Klassedata)
         {
-            int res;
-
             var HH = new Helper.dbhelper();
 
 
@@ -114,9 +112,7 @@ namespace BlazorApp.Controller
 
             HH.Update_Tabeldata();
 
-            res = new Helper.dbhelper().Get_MaxID("Klasse");
-
-            return res;
+            return new Helper.dbhelper().Get_MaxID("Klasse");
         }
 
 

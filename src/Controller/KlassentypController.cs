@@ -71,8 +71,6 @@ namespace BlazorApp.Controller
 
         public static int POST(Klassentyp Klassentypdata)
         {
-            int res;
-
             var HH = new Helper.dbhelper();
 
 
@@ -103,9 +101,7 @@ namespace BlazorApp.Controller
 
             HH.Update_Tabeldata();
 
-            res = new Helper.dbhelper().Get_MaxID("Klassentyp");
-
-            return res;
+            return new Helper.dbhelper().Get_MaxID("Klassentyp");
         }
 
 

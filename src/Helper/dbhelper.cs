@@ -40,13 +40,11 @@ namespace BlazorApp.Helper
         {
             try
             {
-                SqlDataAdapter daten = new SqlDataAdapter();
                 var strSQL = "Select Inhalt from optionen where id=" + ID;
                 DataTable dt = new DataTable();
-                daten = new SqlDataAdapter(strSQL, connectionstring);
+                SqlDataAdapter daten = new SqlDataAdapter(strSQL, connectionstring);
                 daten.Fill(dt);
-                var retval=dt.Rows[0][0].ToString();
-                return retval;
+                return dt.Rows[0][0].ToString();
             }
             catch(Exception)
             {
