@@ -187,8 +187,7 @@ namespace BlazorApp.Pages.Admin.User
                         }
                         else
                         {
-                            var originaluser = "";
-                            originaluser = await sessionStorage.GetItemAsync<string>("UserID");
+                            var originaluser = await sessionStorage.GetItemAsync<string>("UserID");
                             Args.Data.mutiert_am = DateTime.Now;
                             UserController.savedata(Args.Data);
                             if (originaluser == null)
@@ -207,8 +206,7 @@ namespace BlazorApp.Pages.Admin.User
         }
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
-            string userid = "";
-            userid = await sessionStorage.GetItemAsync<string>("UserID");
+            string userid = await sessionStorage.GetItemAsync<string>("UserID");
             if (userid == null)
             {
                 var authState = await authenticationStateTask;
