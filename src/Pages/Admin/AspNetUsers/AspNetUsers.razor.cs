@@ -112,7 +112,6 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
             int PageCount = GridData.Count / Grid.PageSettings.PageSize;
             PageCount = PageCount + 1;
             ContinuePaging = true;
-            int CurrentPage = 1;
             Grid.Refresh();
             await Grid.GoToPage(1);
             for (var i = 1; i <= PageCount; i++)
