@@ -253,7 +253,7 @@ namespace BlazorApp.Pages.Admin.Anrede
                 if (ContinuePaging)
                 {
                     if (i >= PageCount) { break; }
-                    await Grid.GoToPage((double)i + 1);
+                    await Grid.GoToPage(i + 1);
                 }
                 else
                 {

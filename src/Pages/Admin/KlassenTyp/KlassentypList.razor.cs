@@ -177,7 +177,7 @@ namespace BlazorApp.Pages.Admin.KlassenTyp
             // it is set whether or not the user is authenticated.
             if (await sessionStorage.GetItemAsync<string>("UserID") == null)
             {
-                var user = (authState).User;
+                var user = authState.User;
                 if (user.Identity.IsAuthenticated)
                 {
                     await sessionStorage.SetItemAsync("UserID", userId);
