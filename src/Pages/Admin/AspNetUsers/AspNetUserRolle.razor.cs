@@ -527,8 +527,7 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
                 BlazorApp.Controller.AspNetUsersController.POST(user);
 
                 TmpRolle = BlazorApp.Controller.AspNetRolesController.GetByName(stringChecked);
-                BWPMModels.AspNetRoles roll = new BWPMModels.AspNetRoles();
-                roll = TmpRolle.First();
+                BWPMModels.AspNetRoles roll = TmpRolle.First();
                 BWPMModels.AspNetUserRoles rolle = new BWPMModels.AspNetUserRoles();
                 rolle.UserId = gid.ToString();
                 rolle.RoleId = roll.Id;
