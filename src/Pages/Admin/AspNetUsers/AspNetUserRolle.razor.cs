@@ -461,10 +461,10 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
                 user.Id = this.Gridid;
                 var userr = _UserManager.FindByIdAsync(this.Gridid);
                 var passwordHash = this._UserManager.PasswordHasher.HashPassword(user, this.newpassword);
-                BWPMModels.AspNetUsers test = new BWPMModels.AspNetUsers();
-                test.Id = Gridid;
-                test.PasswordHash = passwordHash;
-                BlazorApp.Controller.AspNetUserRolleController.PUTPassword(test);
+                BWPMModels.AspNetUsers aspNetUser = new BWPMModels.AspNetUsers();
+                aspNetUser.Id = Gridid;
+                aspNetUser.PasswordHash = passwordHash;
+                BlazorApp.Controller.AspNetUserRolleController.PUTPassword(aspNetUser);
                 this.IsVisible = false;
             }
 
