@@ -83,8 +83,6 @@ namespace BlazorApp.Pages.Admin.Student
 
         public void GridChanged(string wert)
         {
-            string testwert = "";
-            testwert = wert;
             // An assignment was made: reload the pupil's assignments and the open places of the
             // clicked wish.
             update_griddata();
