@@ -124,11 +124,9 @@ namespace BlazorApp.Pages.Admin.Student
                 BlazorApp.Controller.ZuteilungController.Inaktivate(ZuteilungID, userid);
                 GridDataZuteilungA = BlazorApp.Controller.ZuteilungController.GetZuteilungBySchuelerID(SchuelerID);
             }
-            int schueler = 0;
-            schueler = SchuelerID;
             // The parent is notified with the pupil ID on every context menu click, not only after
             // a deactivation.
-            return OnGridClicked.InvokeAsync(schueler.ToString());
+            return OnGridClicked.InvokeAsync(SchuelerID.ToString());
         }
         public void ReloadData(int iSchuelerID)
         {
