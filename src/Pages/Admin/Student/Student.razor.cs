@@ -192,32 +192,32 @@ namespace BlazorApp.Pages.Admin.Student
         {
             Schueler = SchuelerController.GetByKlasseID(Convert.ToInt32(KlasseID));           // Hole alle Schüler dieser Klasse
             schuelerliste.Clear();
-            // c keeps the ID of the first student in the class and stays 0 when the class is
-            // empty. f records whether the current SchuelerID is still in this class.
-            int c = 0;
-            bool f = false;
+            // firstSchuelerID keeps the ID of the first student in the class and stays 0 when the class is
+            // empty. hasid records whether the current SchuelerID is still in this class.
+            int firstSchuelerID = 0;
+            bool hasid = false;
             foreach (var schueler in Schueler) //update id 
             {
                 Schuelerlist schl = new Schuelerlist();
                 schl.id = schueler.ID;
-                if (c==0)
+                if (firstSchuelerID==0)
                 {
-                    c = schl.id;
+                    firstSchuelerID = schl.id;
                 }
                 if (SchuelerID == schl.id)
                 {
-                    f = true;
+                    hasid = true;
                 }
                 schl.bezeichnung = schueler.name + " " + schueler.vorname;
                 schuelerliste.Add(schl);
             }
              //wenn der Schüler nicht bereits im Schüler-Dropdown ist, dann auf erster Schüler aus Schülerdropdown
-            if (!f)
+            if (!hasid)
             {
                 FieldDisabled = true;
                 DropDownEnabled = false;
                 SchuelerID = -1;
-                SchuelerID = c;
+                SchuelerID = firstSchuelerID;
                 // SchuelerSelected calls First() on the lookup result, so it only runs when the
                 // class has a student. Otherwise SchuelerID stays 0 and the form fields stay
                 // disabled.

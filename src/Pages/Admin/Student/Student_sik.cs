@@ -770,17 +770,17 @@ namespace BlazorApp.Pages.Admin.Student
             // other non-numeric text.
             Schueler = Controller.SchuelerController.GetByKlasseID(Convert.ToInt32(KlasseID));
             schuelerliste.Clear();
-            int c = 0;
+            int firstSchuelerID = 0;
             bool hasid = false;
             foreach (var item in Schueler)
             {
                 Schuelerlist ssl = new Schuelerlist();
                 ssl.id = item.ID;
-                // c keeps the first pupil's ID. A pupil whose ID is 0 would leave c open to the
+                // firstSchuelerID keeps the first pupil's ID. A pupil whose ID is 0 would leave firstSchuelerID open to the
                 // next pupil.
-                if (c == 0)
+                if (firstSchuelerID == 0)
                 {
-                    c = ssl.id;
+                    firstSchuelerID = ssl.id;
                 }
                 if (SchuelerID == ssl.id)
                 {
@@ -799,7 +799,7 @@ namespace BlazorApp.Pages.Admin.Student
                 // The -1 is overwritten on the next line. SchuelerID ends up as the first pupil's
                 // ID, or 0 when the list is empty.
                 SchuelerID = -1;
-                SchuelerID = c;
+                SchuelerID = firstSchuelerID;
                 if (schuelerliste.Count > 0)
                 {
                     SchuelerSelected();
