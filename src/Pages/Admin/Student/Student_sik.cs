@@ -1033,7 +1033,6 @@ namespace BlazorApp.Pages.Admin.Student
             // page. Example: 12 rows with page size 5 gives 12/5+1 = 3 pages.
             int PageCount = GridData.Count / Grid.PageSettings.PageSize + 1;
             ContinuePaging = true;
-            int CurrentPage = 1;
             Grid.Refresh();
             await Grid.GoToPage(1);
             for (int i = 1; i <= PageCount; i++)
@@ -1067,7 +1066,7 @@ namespace BlazorApp.Pages.Admin.Student
                     return foundrow;
                 }
             }
-            return (double)foundrow;
+            return foundrow;
         }
 
 
@@ -1077,7 +1076,6 @@ namespace BlazorApp.Pages.Admin.Student
             // berufhinweis is rendered as raw markup, so the <br /> in the message is treated as a
             // line break.
             berufhinweis = "";
-            int Anz = 0;
             try
             {
                 Helper.dbhelper dh = new Helper.dbhelper();
