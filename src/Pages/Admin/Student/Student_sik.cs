@@ -83,8 +83,6 @@ namespace BlazorApp.Pages.Admin.Student
 
         public void GridChanged(string wert)
         {
-            string testwert = "";
-            testwert = wert;
             // An assignment was made: reload the pupil's assignments and the open places of the
             // clicked wish.
             update_griddata();
@@ -772,17 +770,17 @@ namespace BlazorApp.Pages.Admin.Student
             // other non-numeric text.
             Schueler = Controller.SchuelerController.GetByKlasseID(Convert.ToInt32(KlasseID));
             schuelerliste.Clear();
-            int c = 0;
+            int firstSchuelerID = 0;
             bool hasid = false;
             foreach (var item in Schueler)
             {
                 Schuelerlist ssl = new Schuelerlist();
                 ssl.id = item.ID;
-                // c keeps the first pupil's ID. A pupil whose ID is 0 would leave c open to the
+                // firstSchuelerID keeps the first pupil's ID. A pupil whose ID is 0 would leave firstSchuelerID open to the
                 // next pupil.
-                if (c == 0)
+                if (firstSchuelerID == 0)
                 {
-                    c = ssl.id;
+                    firstSchuelerID = ssl.id;
                 }
                 if (SchuelerID == ssl.id)
                 {
@@ -801,7 +799,7 @@ namespace BlazorApp.Pages.Admin.Student
                 // The -1 is overwritten on the next line. SchuelerID ends up as the first pupil's
                 // ID, or 0 when the list is empty.
                 SchuelerID = -1;
-                SchuelerID = c;
+                SchuelerID = firstSchuelerID;
                 if (schuelerliste.Count > 0)
                 {
                     SchuelerSelected();
@@ -1035,7 +1033,6 @@ namespace BlazorApp.Pages.Admin.Student
             // page. Example: 12 rows with page size 5 gives 12/5+1 = 3 pages.
             int PageCount = GridData.Count / Grid.PageSettings.PageSize + 1;
             ContinuePaging = true;
-            int CurrentPage = 1;
             Grid.Refresh();
             await Grid.GoToPage(1);
             for (int i = 1; i <= PageCount; i++)
@@ -1069,7 +1066,7 @@ namespace BlazorApp.Pages.Admin.Student
                     return foundrow;
                 }
             }
-            return (double)foundrow;
+            return foundrow;
         }
 
 
@@ -1079,7 +1076,6 @@ namespace BlazorApp.Pages.Admin.Student
             // berufhinweis is rendered as raw markup, so the <br /> in the message is treated as a
             // line break.
             berufhinweis = "";
-            int Anz = 0;
             try
             {
                 Helper.dbhelper dh = new Helper.dbhelper();
