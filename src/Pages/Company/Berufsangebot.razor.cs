@@ -163,10 +163,10 @@ namespace BlazorApp.Pages.Company
             ansprechpartner = AnsprechpartnerController.GetAllAktivDataByFirmaID(Convert.ToInt32(firmaid));
             foreach (Ansprechpartner item in ansprechpartner)
             {
-                var a1 = new AP();
-                a1.ID = item.ID;
-                a1.name = item.name + " " + item.vorname;
-                lap.Add(a1);
+                var ap = new AP();
+                ap.ID = item.ID;
+                ap.name = item.name + " " + item.vorname;
+                lap.Add(ap);
             }
         }
         public bool InitialRender { get; set; }
