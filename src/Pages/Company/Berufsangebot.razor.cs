@@ -293,10 +293,9 @@ namespace BlazorApp.Pages.Company
             {
 
                 await Grid.SetRowData(Args.Data.ID, Args.Data);
-                var xx = 0.0;
                 Value = Args.Data.ID;
-                xx = await DataHandler();
-                await Grid.SelectRow(xx);
+                var rowIndex = await DataHandler();
+                await Grid.SelectRow(rowIndex);
             }
         }
 

@@ -144,11 +144,10 @@ namespace BlazorApp.Pages.Company
 			if (Args.RequestType == Syncfusion.Blazor.Grids.Action.Save)
 			{
 				await this.Grid.SetRowData(Args.Data.ID, Args.Data);  //ID wird im Kontroller übergeben
-				double xx = 0;
 				Value = Args.Data.ID;
 
-				xx = await DataHandler();
-				await Grid.SelectRow(xx);
+				double rowIndex = await DataHandler();
+				await Grid.SelectRow(rowIndex);
 			}
 		}
 
