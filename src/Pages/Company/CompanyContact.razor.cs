@@ -119,8 +119,7 @@ namespace BlazorApp.Pages.Company
 			if (Args.RequestType == Syncfusion.Blazor.Grids.Action.Delete)
 			{
 				//Zuerst im Berufsprofil prüfen ob noch Angebote für diesen Eintrag existieren. Falls Ja => Fehlermeldung
-				List<Firmaberuf> FB = new();
-				FB = FirmaberufController.GetAllAktiveByAnsprechpartnerID(Args.Data.ID);
+				List<Firmaberuf> FB = FirmaberufController.GetAllAktiveByAnsprechpartnerID(Args.Data.ID);
 				if (FB.Count > 0)
                 {
 					Args.Cancel = true;
