@@ -119,8 +119,7 @@ namespace BlazorApp.Pages.Company
 			if (Args.RequestType == Syncfusion.Blazor.Grids.Action.Delete)
 			{
 				//Zuerst im Berufsprofil prüfen ob noch Angebote für diesen Eintrag existieren. Falls Ja => Fehlermeldung
-				List<Firmaberuf> FB = new();
-				FB = FirmaberufController.GetAllAktiveByAnsprechpartnerID(Args.Data.ID);
+				List<Firmaberuf> FB = FirmaberufController.GetAllAktiveByAnsprechpartnerID(Args.Data.ID);
 				if (FB.Count > 0)
                 {
 					Args.Cancel = true;
@@ -144,11 +143,10 @@ namespace BlazorApp.Pages.Company
 			if (Args.RequestType == Syncfusion.Blazor.Grids.Action.Save)
 			{
 				await this.Grid.SetRowData(Args.Data.ID, Args.Data);  //ID wird im Kontroller übergeben
-				double xx = 0;
 				Value = Args.Data.ID;
 
-				xx = await DataHandler();
-				await Grid.SelectRow(xx);
+				double rowIndex = await DataHandler();
+				await Grid.SelectRow(rowIndex);
 			}
 		}
 
