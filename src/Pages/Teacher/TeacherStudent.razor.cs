@@ -818,7 +818,7 @@ namespace BlazorApp.Pages.Teacher
 
                 SchuelerBeruf item = args.RowInfo.RowData;
 
-                item.prioritaet = (args.RowInfo.RowData.prioritaet.HasValue ? args.RowInfo.RowData.prioritaet.Value : (int?)null) - 1;
+                item.prioritaet = args.RowInfo.RowData.prioritaet - 1;
                 args.RowInfo.RowData.mutierer = userid.ToString();
                 BlazorApp.Controller.SchuelerBerufController.PUT(args.RowInfo.RowData);
                 update_griddata();
@@ -832,7 +832,7 @@ namespace BlazorApp.Pages.Teacher
             {
                 SchuelerBeruf item = args.RowInfo.RowData;
 
-                item.prioritaet = (args.RowInfo.RowData.prioritaet.HasValue ? args.RowInfo.RowData.prioritaet.Value : (int?)null) + 1;
+                item.prioritaet = args.RowInfo.RowData.prioritaet + 1;
                 args.RowInfo.RowData.mutierer = userid.ToString();
                 BlazorApp.Controller.SchuelerBerufController.PUT(args.RowInfo.RowData);
                 update_griddata();
@@ -896,7 +896,7 @@ namespace BlazorApp.Pages.Teacher
         public int foundrow = 0; 
         public async Task<double> DataHandler()
         {
-            int PageCount = GridData.Count / (int)Grid.PageSettings.PageSize + 1;
+            int PageCount = GridData.Count / Grid.PageSettings.PageSize + 1;
             ContinuePaging = true;
             Grid.Refresh();
             await Grid.GoToPage(1);
