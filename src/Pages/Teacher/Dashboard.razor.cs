@@ -182,7 +182,7 @@ namespace BlazorApp.Pages.Teacher
                 grid.AddAttribute(1, "PageCount", 5);
                 // The value false hides the page-size dropdown for this grid. The students grid
                 // below passes true.
-                grid.AddAttribute(2, "PageSizes", (object)false);
+                grid.AddAttribute(2, "PageSizes", false);
                 grid.CloseComponent();
                 grid.OpenComponent<GridColumns>(3);
                 grid.AddAttribute(4, "ChildContent", (RenderFragment)(columns =>
@@ -236,7 +236,7 @@ namespace BlazorApp.Pages.Teacher
             {
                 grid.OpenComponent<GridPageSettings>(0);
                 grid.AddAttribute(1, "PageCount", 5);
-                grid.AddAttribute(2, "PageSizes", (object)true);
+                grid.AddAttribute(2, "PageSizes", true);
                 grid.CloseComponent();
                 grid.OpenComponent<GridEvents<LehrerKlassenuebersicht>>(3);
                 grid.AddAttribute(4, "RowDataBound", EventCallback.Factory.Create<RowDataBoundEventArgs<LehrerKlassenuebersicht>>(this, RowBound));

@@ -65,7 +65,7 @@ namespace BlazorApp.Pages.Teacher
             builder.AddAttribute(19, "Change", EventCallback.Factory.Create<object>(this, args => OnChange(args, "DropDown")));
             builder.AddAttribute(20, "TextProperty", "bezeichnung");
             builder.AddAttribute(21, "ValueProperty", "id");
-            builder.AddAttribute(22, "Value", (object)KlasseID);
+            builder.AddAttribute(22, "Value", KlasseID);
             builder.AddAttribute(23, "ValueChanged", EventCallback.Factory.Create<string>(this, value => KlasseID = value));
             builder.AddAttribute(24, "ValueExpression", (Expression<Func<string>>)(() => KlasseID));
             builder.CloseComponent();
@@ -91,7 +91,7 @@ namespace BlazorApp.Pages.Teacher
             builder.AddAttribute(40, "ValueProperty", "id");
             builder.AddAttribute(41, "Style", "height:350px");
             builder.AddAttribute(42, "Change", EventCallback.Factory.Create<object>(this, args => SchuelerChange(args, "schuelerlist")));
-            builder.AddAttribute(43, "Value", (object)SchuelerID);
+            builder.AddAttribute(43, "Value", SchuelerID);
             builder.AddAttribute(44, "ValueChanged", EventCallback.Factory.Create<int>(this, value => SchuelerID = value));
             builder.AddAttribute(45, "ValueExpression", (Expression<Func<int>>)(() => SchuelerID));
             builder.CloseComponent();
@@ -191,7 +191,7 @@ namespace BlazorApp.Pages.Teacher
                 form.AddAttribute(119, "Data", Schuelerklasse);
                 form.AddAttribute(120, "TextProperty", "bezeichnung");
                 form.AddAttribute(121, "ValueProperty", "id");
-                form.AddAttribute(122, "Value", (object)SchuelerklasseID);
+                form.AddAttribute(122, "Value", SchuelerklasseID);
                 form.AddAttribute(123, "ValueChanged", EventCallback.Factory.Create<string>(this, value => SchuelerklasseID = value));
                 form.AddAttribute(124, "ValueExpression", (Expression<Func<string>>)(() => SchuelerklasseID));
                 form.CloseComponent();
@@ -255,7 +255,7 @@ namespace BlazorApp.Pages.Teacher
             builder.AddAttribute(168, "TextProperty", "bezeichnung");
             builder.AddAttribute(169, "ValueProperty", "ID");
             builder.AddAttribute(170, "Style", "height:350px");
-            builder.AddAttribute(171, "Value", (object)BerufID);
+            builder.AddAttribute(171, "Value", BerufID);
             builder.AddAttribute(172, "ValueChanged", EventCallback.Factory.Create<int>(this, value => BerufID = value));
             builder.AddAttribute(173, "ValueExpression", (Expression<Func<int>>)(() => BerufID));
             builder.CloseComponent();
@@ -281,7 +281,7 @@ namespace BlazorApp.Pages.Teacher
             {
                 grid.OpenComponent<GridPageSettings>(191);
                 grid.AddAttribute(192, "PageCount", 5);
-                grid.AddAttribute(193, "PageSizes", (object)true);
+                grid.AddAttribute(193, "PageSizes", true);
                 grid.CloseComponent();
 
                 grid.OpenComponent<GridEditSettings>(194);
