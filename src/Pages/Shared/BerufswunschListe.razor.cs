@@ -313,10 +313,10 @@ namespace BlazorApp.Pages.Shared
                 // DataHandler then pages to the row whose ID is in Value and selects it, so the
                 // edited entry stays in view.
                 await Grid22.SetRowData(Args.Data.ID, Args.Data);
-                double xx = 0;
+                double rowIndex = 0;
                 Value = Args.Data.ID;
-                xx = await DataHandler();
-                await Grid22.SelectRow(xx); 
+                rowIndex = await DataHandler();
+                await Grid22.SelectRow(rowIndex); 
 
             }
         }

@@ -210,10 +210,10 @@ namespace BlazorApp.Pages.Admin.Anrede
         
                 await Grid.SetRowData(Args.Data.ID,Args.Data);
               
-                double  xx = 0;              
+                double  rowIndex = 0;              
                 Value = Args.Data.ID;
-                xx = await DataHandler();
-                await Grid.SelectRow(xx);
+                rowIndex = await DataHandler();
+                await Grid.SelectRow(rowIndex);
             }
 
         }

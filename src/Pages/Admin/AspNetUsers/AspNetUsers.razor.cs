@@ -90,10 +90,10 @@ namespace BlazorApp.Pages.Admin.AspNetUsers
             if (Args.RequestType == Syncfusion.Blazor.Grids.Action.Save)
             {
                 await Grid.SetRowData(Args.Data.Id, Args.Data);
-                double xx = 0;
+                double rowIndex = 0;
                 Value = Args.Data.Id;
-                xx = await DataHandler();
-                await Grid.SelectRow(xx);
+                rowIndex = await DataHandler();
+                await Grid.SelectRow(rowIndex);
             }
         }
 

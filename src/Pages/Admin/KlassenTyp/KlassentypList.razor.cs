@@ -238,13 +238,13 @@ namespace BlazorApp.Pages.Admin.KlassenTyp
                 // Finds the row through the ID column marked as primary key. A new row must
                 // already carry the ID from POST when this runs.
                 await Grid.SetRowData(Args.Data.ID, Args.Data);
-                double xx = 0;
+                double rowIndex = 0;
                 Value = Args.Data.ID;
-                xx = await DataHandler();
+                rowIndex = await DataHandler();
 
                 // Runs only after DataHandler has paged the grid to the saved row, since the index
                 // refers to the current view.
-                await Grid.SelectRow(xx);
+                await Grid.SelectRow(rowIndex);
             }
         }
 

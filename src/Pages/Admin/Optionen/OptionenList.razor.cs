@@ -237,13 +237,13 @@ namespace BlazorApp.Pages.Admin.Optionen
             if (Args.RequestType == Syncfusion.Blazor.Grids.Action.Save)
             {
                 await this.Grid.SetRowData(Args.Data.ID, Args.Data);
-                double xx= 0;
+                double rowIndex= 0;
 
                 Value = Args.Data.ID;
 
-                xx = await DataHandler();
+                rowIndex = await DataHandler();
 
-                await Grid.SelectRow(xx);
+                await Grid.SelectRow(rowIndex);
             }
         }
         public void RowDataBoundHandler(BeforeDataBoundArgs<BWPMModels.Optionen> args)

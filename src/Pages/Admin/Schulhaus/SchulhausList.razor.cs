@@ -189,13 +189,13 @@ public class SchulhausList : ListBase
             // POST must already be on Args.Data.
             await Grid.SetRowData(Args.Data.ID, Args.Data);
 
-            double xx = 0;
+            double rowIndex = 0;
             // Edits reach here without Value being set in OnBeginHandler, so the search key is set
             // again for both add and edit.
             Value = Args.Data.ID;
       
-            xx = await DataHandler();
-            await Grid.SelectRow(xx);
+            rowIndex = await DataHandler();
+            await Grid.SelectRow(rowIndex);
 
         }
     }

@@ -259,12 +259,12 @@ namespace BlazorApp.Pages.Admin.Zeiten
             if (Args.RequestType == Action.Save)
             {
                 await Grid.SetRowData(Args.Data.ID, Args.Data);
-                double xx = 0;
+                double rowIndex = 0;
                 // DataHandler searches for the row by Value, so Value must be set before it is
                 // called.
                 Value = Args.Data.ID;
-                xx = await DataHandler();
-                await Grid.SelectRow(xx);
+                rowIndex = await DataHandler();
+                await Grid.SelectRow(rowIndex);
             }
         }
         /// <summary>
