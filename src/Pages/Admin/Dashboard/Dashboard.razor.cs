@@ -12,7 +12,7 @@ namespace BlazorApp.Pages.Admin.Dashboard
 {
     /// <summary>
     /// Page only injects a style block for grid icons and button sizes; the navigation manager is
-    /// not used in the shown code.
+    /// not used.
     /// </summary>
     [Microsoft.AspNetCore.Authorization.Authorize(Roles = "Administrators")]
     [Microsoft.AspNetCore.Components.Route("/Admin/Dashboard")]
