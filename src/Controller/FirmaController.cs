@@ -106,7 +106,7 @@ namespace BlazorApp.Controller
                 }
                 catch (Exception ex)
                 {
-                    var ffsdf = ex.Message;
+                    var message = ex.Message;
                 }
             });
 
@@ -141,7 +141,7 @@ namespace BlazorApp.Controller
                 }
                 catch (Exception ex)
                 {
-                    var ffsdf = ex.Message;
+                    var message = ex.Message;
                 }
             });
 

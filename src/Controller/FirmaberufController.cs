@@ -105,7 +105,7 @@ namespace BlazorApp.Controller
                 }
                 catch(Exception ex)
                 {
-                    var ffsdf = ex.Message;
+                    var message = ex.Message;
                 }
             });
 
@@ -140,7 +140,7 @@ namespace BlazorApp.Controller
                 }
                 catch (Exception ex)
                 {
-                    var ffsdf = ex.Message;
+                    var message = ex.Message;
                 }
             });
 

@@ -104,7 +104,7 @@ namespace BlazorApp.Controller
                 }
                 catch (Exception ex)
                 {
-                    var ffsdf = ex.Message;
+                    var message = ex.Message;
                 }
             });
 
@@ -139,7 +139,7 @@ namespace BlazorApp.Controller
                 }
                 catch (Exception ex)
                 {
-                    var ffsdf = ex.Message;
+                    var message = ex.Message;
                 }
             });
 

@@ -93,7 +93,7 @@ namespace BlazorApp.Controller
                 }
                 catch (Exception ex)
                 {
-                    var ffsdf = ex.Message;
+                    var message = ex.Message;
                 }
             });
 
@@ -128,7 +128,7 @@ namespace BlazorApp.Controller
                 }
                 catch (Exception ex)
                 {
-                    var ffsdf = ex.Message;
+                    var message = ex.Message;
                 }
             });
 

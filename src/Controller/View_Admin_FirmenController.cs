@@ -83,7 +83,7 @@ namespace BlazorApp.Controller
                 }
                 catch (Exception ex)
                 {
-                    var ffsdf = ex.Message;
+                    var message = ex.Message;
                 }
             });
 
