@@ -39,7 +39,7 @@ namespace BlazorApp.Tests
         {
             cut.WaitForState(() => cut.FindAll("tr.rz-data-row").Count > 0);
             while (!cut.FindAll("tr.rz-data-row").Any(r => r.TextContent.Contains(text)))
-                cut.Find(".rz-paginator-next").Click();
+                cut.Find(".rz-pager-next").Click();
             return cut.FindAll("tr.rz-data-row").Single(r => r.TextContent.Contains(text));
         }
 

@@ -284,7 +284,7 @@ namespace BlazorApp.Tests
             var cut = Open<CompanyList>(ctx);
             cut.WaitForState(() => cut.FindAll("tr.rz-data-row").Count > 0);
             while (!cut.FindAll("tr.rz-data-row").Any(r => r.TextContent.Contains(firma.nameZ1)))
-                cut.Find(".rz-paginator-next").Click();
+                cut.Find(".rz-pager-next").Click();
 
             foreach (var (command, page) in new[] { ("Firma-Übersicht", "Dashboard"), ("Firmen-Daten", "Company"), ("Ansprechperson", "CompanyContact"), ("Berufsangebot", "Berufsangebot") })
             {
@@ -308,7 +308,7 @@ namespace BlazorApp.Tests
             var cut = Open<CompanyList>(ctx);
             cut.WaitForState(() => cut.FindAll("tr.rz-data-row").Count > 0);
             while (!cut.FindAll("tr.rz-data-row").Any(r => r.TextContent.Contains(firma.nameZ1)))
-                cut.Find(".rz-paginator-next").Click();
+                cut.Find(".rz-pager-next").Click();
 
             Click(cut, "button[title='EMail']", b => b.Closest("tr").TextContent.Contains(firma.nameZ1));
             Assert.Equal("mailto:info@firma.example", ctx.Services.GetRequiredService<Bunit.TestDoubles.BunitNavigationManager>().History.First().Uri);

@@ -62,12 +62,12 @@ namespace BlazorApp.Tests
             Choose(page, "li.rz-dropdown-item", "K" + tag);
             Assert.Equal(new[] { "Muster Anna", "Zahn Beat" }, page.FindAll(".rz-listbox li").Select(li => li.TextContent.Trim()));
 
-            page.FindAll(".rz-accordion-header a")[0].Click();
+            page.FindAll(".rz-accordion-header button")[0].Click();
             Assert.Equal("Muster", page.Find("#Name").GetAttribute("value"));
             Choose(page, ".rz-listbox li", "Zahn Beat");
             Assert.Equal(("Zahn", "Beat"), (page.Find("#Name").GetAttribute("value"), page.Find("#Vorname").GetAttribute("value")));
             Assert.Contains("Koch " + tag, page.Find("#Grid4 tr.rz-data-row").TextContent);
-            page.FindAll(".rz-accordion-header a")[1].Click();
+            page.FindAll(".rz-accordion-header button")[1].Click();
             Assert.Contains("Koch " + tag, page.Find("#Grid3 tr.rz-data-row").TextContent);
             Assert.Contains("Es fehlt ein Berufswunsch mit Priorität 1", page.Find(".panel-body").TextContent);
         }
@@ -97,7 +97,7 @@ namespace BlazorApp.Tests
         {
             using var ctx = new PageTestContext("Administrators", "admin-1");
             var page = OpenAtBeat<Student>(ctx);
-            page.FindAll(".rz-accordion-header a")[1].Click();
+            page.FindAll(".rz-accordion-header button")[1].Click();
 
             page.Find("#Grid3 tr.rz-data-row td").Click();
             page.FindAll("#Grid3 .e-toolbar-item").First(b => b.TextContent == "Edit").Click();
@@ -123,7 +123,7 @@ namespace BlazorApp.Tests
         {
             using var ctx = new PageTestContext("Administrators", "admin-1");
             var page = OpenAtBeat<Student_sik>(ctx);
-            page.FindAll(".rz-accordion-header a")[1].Click();
+            page.FindAll(".rz-accordion-header button")[1].Click();
 
             Choose(page, ".rz-accordion .rz-listbox li", "Maler " + tag);
             page.FindAll("button").First(b => b.TextContent.Contains("Beruf zuordnen")).Click();
@@ -138,7 +138,7 @@ namespace BlazorApp.Tests
         {
             using var ctx = new PageTestContext("Administrators", "admin-1");
             var page = OpenAtBeat<Student_sik>(ctx);
-            page.FindAll(".rz-accordion-header a")[1].Click();
+            page.FindAll(".rz-accordion-header button")[1].Click();
 
             page.FindAll("button").First(b => b.TextContent.Contains("Beruf zuordnen")).Click();
 
@@ -151,7 +151,7 @@ namespace BlazorApp.Tests
         {
             using var ctx = new PageTestContext("Administrators", "admin-1");
             var page = OpenAtBeat<Student_sik>(ctx);
-            page.FindAll(".rz-accordion-header a")[1].Click();
+            page.FindAll(".rz-accordion-header button")[1].Click();
 
             page.Find("#Grid3 tr.rz-data-row td").Click();
             var offen = page.FindComponent<OffenePlaetze>();

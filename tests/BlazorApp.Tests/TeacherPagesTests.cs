@@ -270,7 +270,7 @@ namespace BlazorApp.Tests
             var list = ctx.Render<AdminTeacherList>();
             list.WaitForState(() => list.FindAll("tr.rz-data-row").Count > 0, Wait);
             while (!list.FindAll("tr.rz-data-row").Any(r => r.TextContent.Contains(lehrer.email)))
-                list.Find(".rz-paginator-next").Click();
+                list.Find(".rz-pager-next").Click();
 
             Row(list, lehrer.email).QuerySelector("button[title='EMail']").Click();
             Assert.Equal("mailto:" + lehrer.email, ctx.Services.GetRequiredService<Bunit.TestDoubles.BunitNavigationManager>().History.First().Uri);

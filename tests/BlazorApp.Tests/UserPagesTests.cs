@@ -154,6 +154,23 @@ namespace BlazorApp.Tests
             Assert.Equal(new[] { "Lehrer" }, await Identity(ctx, async users => await users.GetRolesAsync(await users.FindByIdAsync(user.Id))));
         }
 
+        // Radzen filters the rows (filter row, contains); clearing the filter shows the page's rows again.
+        [Fact]
+        public async Task The_filter_row_narrows_the_users_to_the_matching_ones()
+        {
+            using var ctx = AdminContext();
+            var user = await NewUser(ctx, "Firma");
+            await NewUser(ctx, "Firma");
+            var cut = ctx.Render<AspNetUserRolle>();
+            var rows = cut.FindAll("tr.rz-data-row").Count;
+
+            cut.Find("input[aria-label^='Username filter']").Change(user.Email[..10]);
+            Assert.Equal(new[] { user.Email }, cut.FindAll("tr.rz-data-row td:nth-child(2)").Select(td => td.TextContent.Trim()));
+
+            cut.Find("input[aria-label^='Username filter']").Change("");
+            Assert.Equal(rows, cut.FindAll("tr.rz-data-row").Count);
+        }
+
         [Fact]
         public async Task UserRollen_lists_the_users_beside_the_roles()
         {
