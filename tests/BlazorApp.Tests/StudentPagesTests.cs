@@ -66,6 +66,7 @@ namespace BlazorApp.Tests
             Assert.Equal("Muster", page.Find("#Name").GetAttribute("value"));
             Choose(page, ".rz-listbox li", "Zahn Beat");
             Assert.Equal(("Zahn", "Beat"), (page.Find("#Name").GetAttribute("value"), page.Find("#Vorname").GetAttribute("value")));
+            Assert.Equal("true", page.FindAll(".rz-accordion-header button")[0].GetAttribute("aria-expanded"));
             Assert.Contains("Koch " + tag, page.Find("#Grid4 tr.rz-data-row").TextContent);
             page.FindAll(".rz-accordion-header button")[1].Click();
             Assert.Contains("Koch " + tag, page.Find("#Grid3 tr.rz-data-row").TextContent);
