@@ -37,9 +37,7 @@ namespace BlazorApp.Tests
         // Pages forward until the row with the text shows.
         private static AngleSharp.Dom.IElement Row(IRenderedComponent<IComponent> cut, string text)
         {
-            cut.WaitForState(() => cut.FindAll("tr.rz-data-row").Count > 0);
-            while (!cut.FindAll("tr.rz-data-row").Any(r => r.TextContent.Contains(text)))
-                cut.Find(".rz-pager-next").Click();
+            PageTestContext.PageTo(cut, text);
             return cut.FindAll("tr.rz-data-row").Single(r => r.TextContent.Contains(text));
         }
 

@@ -282,9 +282,7 @@ namespace BlazorApp.Tests
             using var ctx = new PageTestContext("Administrators", "admin-company");
             var firma = NewCompany(Unique("listed"));
             var cut = Open<CompanyList>(ctx);
-            cut.WaitForState(() => cut.FindAll("tr.rz-data-row").Count > 0);
-            while (!cut.FindAll("tr.rz-data-row").Any(r => r.TextContent.Contains(firma.nameZ1)))
-                cut.Find(".rz-pager-next").Click();
+            PageTestContext.PageTo(cut, firma.nameZ1);
 
             foreach (var (command, page) in new[] { ("Firma-Übersicht", "Dashboard"), ("Firmen-Daten", "Company"), ("Ansprechperson", "CompanyContact"), ("Berufsangebot", "Berufsangebot") })
             {
@@ -306,9 +304,7 @@ namespace BlazorApp.Tests
             using var ctx = new PageTestContext("Administrators", "admin-company");
             var firma = NewCompany(Unique("deleted"));
             var cut = Open<CompanyList>(ctx);
-            cut.WaitForState(() => cut.FindAll("tr.rz-data-row").Count > 0);
-            while (!cut.FindAll("tr.rz-data-row").Any(r => r.TextContent.Contains(firma.nameZ1)))
-                cut.Find(".rz-pager-next").Click();
+            PageTestContext.PageTo(cut, firma.nameZ1);
 
             Click(cut, "button[title='EMail']", b => b.Closest("tr").TextContent.Contains(firma.nameZ1));
             Assert.Equal("mailto:info@firma.example", ctx.Services.GetRequiredService<Bunit.TestDoubles.BunitNavigationManager>().History.First().Uri);

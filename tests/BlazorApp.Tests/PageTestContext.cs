@@ -33,6 +33,14 @@ namespace BlazorApp.Tests
             Services.AddScoped<ThemeState>();
             Services.AddScoped<ExampleService>();
         }
+
+        // Pages a grid forward until a row with the text shows.
+        public static void PageTo<T>(IRenderedComponent<T> cut, string text, TimeSpan? timeout = null) where T : Microsoft.AspNetCore.Components.IComponent
+        {
+            cut.WaitForState(() => cut.FindAll("tr.rz-data-row").Count > 0, timeout);
+            while (!cut.FindAll("tr.rz-data-row").Any(r => r.TextContent.Contains(text)))
+                cut.Find(".rz-pager-next").Click();
+        }
     }
 
     public class MemorySessionStorage : ISessionStorageService

@@ -268,9 +268,7 @@ namespace BlazorApp.Tests
             LehrerController.PUT(lehrer);
             using var ctx = Context("Administrators", "admin-weg");
             var list = ctx.Render<AdminTeacherList>();
-            list.WaitForState(() => list.FindAll("tr.rz-data-row").Count > 0, Wait);
-            while (!list.FindAll("tr.rz-data-row").Any(r => r.TextContent.Contains(lehrer.email)))
-                list.Find(".rz-pager-next").Click();
+            PageTestContext.PageTo(list, lehrer.email, Wait);
 
             Row(list, lehrer.email).QuerySelector("button[title='EMail']").Click();
             Assert.Equal("mailto:" + lehrer.email, ctx.Services.GetRequiredService<Bunit.TestDoubles.BunitNavigationManager>().History.First().Uri);
